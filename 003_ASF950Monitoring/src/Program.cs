@@ -101,25 +101,25 @@ namespace ASF950Monitoring
         private static Boolean pppGet()
         {
             Boolean rtn_bool = false;
-            string ppp;
-            string item;
+            string ppp = string.Empty;
+            string item = string.Empty;
 
             A9EK obj_pppgetA9EK = new A9EK();
             //ppp鍵
             obj_pppgetA9EK.init();
             // Stops at the first failing lookup. p2 is used for MM and p3 for OMM, so both must be
             // set before either connection is built.
-            if (obj_pppgetA9EK.selpq("p", 1, out ppp) != 0)
+            if (obj_pppgetA9EK.selpq("p", 1, ref ppp) != 0)
             {
                 logger.Error(Properties.Resources.LOGMSG1001);
             }
             // p配下の2行目（m）取得
-            else if (obj_pppgetA9EK.mkpq(ppp, "m", 2, ref p2, out item) != 0)
+            else if (obj_pppgetA9EK.mkpq(ppp, "m", 2, ref p2, ref item) != 0)
             {
                 logger.Error(Properties.Resources.LOGMSG1001);
             }
             // p配下の2行目（o）取得
-            else if (obj_pppgetA9EK.mkpq(ppp, "o", 2, ref p3, out item) != 0)
+            else if (obj_pppgetA9EK.mkpq(ppp, "o", 2, ref p3, ref item) != 0)
             {
                 logger.Error(Properties.Resources.LOGMSG1001);
             }
