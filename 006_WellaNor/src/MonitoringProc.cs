@@ -618,8 +618,8 @@ namespace WellaNor
                         //エラー検出を解除
                         fNotify = true;
 
-                        // The recovered state is OK, not NONE. The GOT_FILE branch above tests for
-                        // NONE only.
+                        // The recovered state is OK, which has the value of NONE, so the GOT_FILE
+                        // branch above detects the file again when it comes back.
                         curFailPCReset.FailureStatus = FailureInfo.E_FSTS.OK;
                         curFailPCReset.FileContents = "";
                         curFailPCReset.DetectedDttm = DateTime.Now; //サーバーの現在時刻を使用する場合は無いので、常にローカルをセット
@@ -1404,8 +1404,7 @@ namespace WellaNor
                 case CtrlQueItem.CONT_CODE.EXEC_DB_REPAIR_START_CHECK:
                     fileName = "DBRepairStart.txt";
                     curEvInfo = sc.EvDBRepairStart;
-                    // The same message ID as the MDDB repair-start check is sent for this file.
-                    msgId = ClsEnum.E_MSG_ID.RECOVER_MDDB_START;
+                    msgId = ClsEnum.E_MSG_ID.RECOVER_DB_START;
                     break;
 
                 case CtrlQueItem.CONT_CODE.EXEC_PAGEFILE_CHECK:

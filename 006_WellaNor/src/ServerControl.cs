@@ -15,6 +15,10 @@ namespace WellaNor
             /// </summary>
             OK = 0,
             /// <summary>
+            /// 未検出（OK と同じ値：回復後も再び検出する）
+            /// </summary>
+            NONE = OK,
+            /// <summary>
             /// 異常
             /// </summary>
             ERR
