@@ -35,7 +35,7 @@ namespace WellaNor
         public string IPAddr
         {
             get { return _ipAddr; }
-            set { _ipAddr = value; OnPropertyChanged("IPAddr"); }
+            set { _ipAddr = value; OnPropertyChanged("IPAddr"); OnPropertyChanged("ServerName"); }
         }
 
         /// <summary>
@@ -48,11 +48,11 @@ namespace WellaNor
         }
 
         /// <summary>
-        /// 装置名
+        /// 装置名（名前が無い場合は IPアドレス：受信状態ウィンドウのツリーに表示する）
         /// </summary>
         public string ServerName
         {
-            get { return _serverName; }
+            get { return string.IsNullOrEmpty(_serverName) ? _ipAddr : _serverName; }
             set { _serverName = value; OnPropertyChanged("ServerName"); }
         }
 
