@@ -5,7 +5,6 @@ using System.Text;
 
 using Microsoft.VisualBasic.FileIO;
 
-using Ionic.Zip;
 
 namespace ASF900UtilityTool
 {

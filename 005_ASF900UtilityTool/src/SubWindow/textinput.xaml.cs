@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using A9EKM_SME_XT01.BaseClass.Log;
 
 namespace ASF900UtilityTool.SubWindow
 {

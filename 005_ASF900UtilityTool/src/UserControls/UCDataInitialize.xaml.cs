@@ -7,8 +7,8 @@ using System.ComponentModel;
 using ASF900UtilityTool.Utility;
 using ASF900UtilityTool.Utility.DataBaseUnit;
 
-using Ionic.Zip;
 using ASF900UtilityTool.Common;
+using CydeRio.Utilities.SystemUnit;
 
 namespace ASF900UtilityTool.UserControls
 {

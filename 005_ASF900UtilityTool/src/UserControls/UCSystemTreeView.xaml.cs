@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using A9EKM_SME_XT01.BaseClass.Log;
-using A9EKM_SME_XT01.BaseClass.ASF;
 
 namespace ASF900UtilityTool.UserControls
 {

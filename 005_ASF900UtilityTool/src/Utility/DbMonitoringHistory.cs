@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Windows;
 using Npgsql;
-using A9EKM_SME_XT01;
 
 namespace ASF900UtilityTool.Utility
 {

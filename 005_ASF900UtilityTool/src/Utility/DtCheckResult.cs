@@ -95,7 +95,7 @@ namespace ASF900UtilityTool.Utility
         /// </summary>
         public void CheckResultTableInit()
         {
-            Utility.DtCommon.Instance.dTableInit(CheckResultTable);
+            DtCommon.Instance.dTableInit(CheckResultTable);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace ASF900UtilityTool.Utility
         /// </summary>
         public void IndexNameTableInit()
         {
-            Utility.DtCommon.Instance.dTableInit(IndexNameTable);
+            DtCommon.Instance.dTableInit(IndexNameTable);
         }
 
         /// <summary>

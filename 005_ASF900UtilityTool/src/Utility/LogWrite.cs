@@ -1,0 +1,36 @@
+using log4net;
+
+// ログ設定は実行フォルダの log4net.config（出力先 ./logMonitor.txt）
+[assembly: log4net.Config.XmlConfigurator(ConfigFile = "log4net.config", Watch = false)]
+
+namespace ASF900UtilityTool.Utility
+{
+    /// <summary>
+    /// ログファイル書き込み
+    /// </summary>
+    class LogWrite
+    {
+        private static LogWrite instance;
+        private static readonly ILog log = LogManager.GetLogger("UtilityTool");
+
+        public static LogWrite Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new LogWrite();
+                }
+                return instance;
+            }
+        }
+
+        /// <summary>
+        /// ログ出力
+        /// </summary>
+        public void LogWriteData(string msg)
+        {
+            log.Info(msg);
+        }
+    }
+}
