@@ -701,6 +701,7 @@ namespace ASF900UtilityTool.Page
 
      this.rtDataTable.Rows.Add(row);
     }
+    dr.Close();
     // Alm DataTable Load
     NpgsqlDataReader almDr = command2.ExecuteReader();
     while (almDr.Read()) {
@@ -715,6 +716,7 @@ namespace ASF900UtilityTool.Page
      row["RegFace"] = regFile;
      this.almDataTable.Rows.Add(row);
     }
+    almDr.Close();
 
     // Links each alarm to the first matching-info row with the same detect id; any later
     // duplicates are ignored. The cost is alarm rows times matching rows.

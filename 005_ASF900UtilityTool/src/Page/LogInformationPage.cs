@@ -277,6 +277,7 @@ namespace ASF900UtilityTool.Page
                         // table is matched.
                         this.svcLogDataTableAdd(dt, aid, string.Empty, string.Empty, string.Empty, dtime, node, svc, evt, hisno);
                     }
+                    _table.Close();
 
                         NpgsqlDataReader _table2 = null;
                         object[] args4 = new object[3];

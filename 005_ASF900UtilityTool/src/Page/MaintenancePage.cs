@@ -85,8 +85,7 @@ namespace ASF900UtilityTool.Page
 
         /// <summary>
         /// Settings decide tab visibility. With the parameter tab off, only data initialization
-        /// shows. With data init off, only settings shows. With both on, both tab headers are
-        /// hidden but keep their space.
+        /// shows. With data init off, only settings shows. With both on, both tabs show.
         /// </summary>
         private void InitializeTabPage()
         {
@@ -108,10 +107,8 @@ namespace ASF900UtilityTool.Page
                 }
                 else
                 {
-                    // Hidden, unlike Collapsed, keeps the headers' layout space; the content of
-                    // the selected tab still shows.
-                    TabSettingData.Visibility = Visibility.Hidden;
-                    TabFaceDataDelete.Visibility = Visibility.Hidden;
+                    TabSettingData.Visibility = Visibility.Visible;
+                    TabFaceDataDelete.Visibility = Visibility.Visible;
                 }
             }
         }

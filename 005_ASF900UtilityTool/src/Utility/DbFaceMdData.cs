@@ -63,6 +63,7 @@ namespace ASF900UtilityTool.Utility
                         string tableName = dr.GetString(0);
                         tableNames.Add(tableName);
                     }
+                    dr.Close();
                     // ログ出力
                     logWrite(" -face_md_data_related_info_xxxx Get success");
 
@@ -74,6 +75,7 @@ namespace ASF900UtilityTool.Utility
                         string tableName = dr.GetString(0);
                         tableNames.Add(tableName);
                     }
+                    dr.Close();
                     // ログ出力
                     logWrite(" -face_md_data_related_info_low_xxxx Get success");
 

@@ -201,15 +201,19 @@ namespace ASF900UtilityTool.Utility
                 if (_sortDir == SORT_DIR_DESC) {
                     strSort = SORT_STR_DESC;
                 }
-                // _sortStr must be a column name or DataView sort expression. An invalid one
-                // throws here, and nothing catches it.
-                dView.Sort = _sortStr + " " + strSort;
+                // _sortStr must be a column name. An empty or unknown one (such as an hour
+                // column header) is logged and returns false.
+                try {
+                    dView.Sort = _sortStr + " " + strSort;
 
-                foreach (DataRowView dRowView in dView) {
-                    tmpTable.ImportRow(dRowView.Row);
+                    foreach (DataRowView dRowView in dView) {
+                        tmpTable.ImportRow(dRowView.Row);
+                    }
+
+                    ret = true;
+                } catch (System.Exception e) {
+                    LogWrite.Instance.LogWriteData(" -- " + e.Message);
                 }
-
-                ret = true;
             }
 
             return ret;

@@ -136,6 +136,7 @@ namespace ASF900UtilityTool.Utility.DataBaseUnit
                     brkIp = reader.GetString(0);
                     retBIp = true;
                 }
+                reader.Close();
                 comm = new NpgsqlCommand(sql2, conn);
                 reader = comm.ExecuteReader();
 
@@ -145,6 +146,7 @@ namespace ASF900UtilityTool.Utility.DataBaseUnit
                     faceIp = reader.GetString(0);
                     retFIp = true;
                 }
+                reader.Close();
                 comm = new NpgsqlCommand(sql3, conn);
                 reader = comm.ExecuteReader();
 
