@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CydeRio.Utilities;
-using CydeRio.Utilities.LanguageUnit;
 using CydeRio.Properties;
 using CydeRio.Utilities.FileUnit;
 using CydeRio.Utilities.KMSUnit;

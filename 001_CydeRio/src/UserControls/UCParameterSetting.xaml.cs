@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Windows.Media;
-using PnExtCsLib;
 using System.IO;
 using Npgsql;
 using System.Windows.Input;
@@ -13,8 +12,6 @@ using CydeRio.Utilities;
 using CydeRio.Utilities.SystemUnit;
 using CydeRio.Utilities.FileUnit;
 using CydeRio.Properties;
-using CydeRio.common.Carculation;
-using common;
 using System.Text;
 
 namespace CydeRio.UserControls

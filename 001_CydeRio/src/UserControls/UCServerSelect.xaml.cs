@@ -1,4 +1,3 @@
-using CydeRio.DataManager;
 using CydeRio.SubWindows;
 using Npgsql;
 using System;

@@ -1,4 +1,3 @@
-using CydeRio.DataManager;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -77,6 +76,8 @@ namespace CydeRio.UserControls
         /// <param name="e"></param>
         private void TreeSystemView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
+            RoutedEventArgs routedEventArgs = new RoutedEventArgs(TreeViewSelectEvent);
+            RaiseEvent(routedEventArgs);
         }
 
         /// <summary>

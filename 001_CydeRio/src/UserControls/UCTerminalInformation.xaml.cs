@@ -1,6 +1,3 @@
-using CydeRio.Base;
-using CydeRio.Views;
-using CydeRio.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using CydeRio.Utilities.UI;
 
 namespace CydeRio.Utilities.CommonUnit
 {

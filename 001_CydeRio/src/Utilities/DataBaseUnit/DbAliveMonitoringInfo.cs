@@ -133,6 +133,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                         aid = ((long)dr[0]);
                     }
                 }
+                dr.Close();
                 if(aid != -1)
                 {
                     result = true;
@@ -198,6 +199,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 {
                     aliveid = dr.GetInt64(0);
                 }
+                dr.Close();
                 // Success does not depend on the read-back. If it finds no row, true is returned
                 // with aliveid still -1.
                 result = true;

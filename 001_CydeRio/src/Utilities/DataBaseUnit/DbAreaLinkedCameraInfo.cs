@@ -138,6 +138,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 {
                     result = true;
                 }
+                dr.Close();
             }
             catch (Exception ex)
             {

@@ -103,6 +103,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     result = true;
                     break;
                 }
+                dr.Close();
             }
             catch (Exception ex)
             {
@@ -164,6 +165,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     result = true;
                     break;
                 }
+                dr.Close();
             }
             catch (Exception ex)
             {

@@ -125,6 +125,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     retStat = true;
                     break;
                 }
+                dr.Close();
             }
             catch (System.Exception ex)
             {            	

@@ -133,6 +133,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 {
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -503,6 +504,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     brIpAddress = ipAddress;
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -529,6 +531,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     fmIpAddress = ipAddress;
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -561,6 +564,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     regKey = (string)dataReader.GetValue(0);
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -728,6 +732,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                         ret = true;
                     }
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -805,6 +810,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     pathName = CydeRio.Utilities.FileUnit.FileUtility.Instance.parentDirectoryGet(faceSave);
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -972,6 +978,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     }
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -1039,6 +1046,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     value = (string)dataReader.GetValue(0);
                     ret = true;
                 }
+                dataReader.Close();
             }
             catch (System.Exception e)
             {
@@ -1249,6 +1257,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                         product_name = val;
                     }
                 }
+                dataReader.Close();
                 ret = true;
             }
             catch (System.Exception e)
