@@ -1,12 +1,9 @@
-using CydeRio.DataManager;
 using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using CydeRio.Utilities.FileUnit;
 using System.IO;
-using DynamicJson;
-using CydeRio.Utilities.CryptographicUnit;
 
 namespace CydeRio.SubWindows
 {

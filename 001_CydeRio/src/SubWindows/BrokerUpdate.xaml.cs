@@ -992,7 +992,7 @@ namespace CydeRio.SubWindows
             threadStatus = false;
             try
             {
-                macAddress = MacGet.Instance.getMacAddress(ipa);
+                macAddress = Utilities.SystemUnit.MacGet.Instance.getMacAddress(ipa);
                 
                 string parseAddr = string.Empty;
                 if (ParseAddress.Instance.macAddressSet(macAddress, ref parseAddr))

@@ -8,7 +8,6 @@ using System.Threading;
 
 using CydeRio.Utilities;
 using CydeRio.Utilities.ProtocolUnit;
-using CydeRio.DatabaseInterface;
 using CydeRio.Utilities.SystemUnit;
 using CydeRio.Properties;
 

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CydeRio.Utilities;
-using CydeRio.Utilities.LogUnit;
 using CydeRio.Utilities.DataBaseUnit;
 using CydeRio.Utilities.DataTableUnit;
 using CydeRio.Utilities.ProtocolUnit;
@@ -1445,7 +1444,7 @@ namespace CydeRio.SubWindows
 
             try
             {
-                mac = MacGet.Instance.getMacAddress(ipa);
+                mac = Utilities.SystemUnit.MacGet.Instance.getMacAddress(ipa);
 
                 string tmpMac = string.Empty;
                 if (ParseAddress.Instance.macAddressSet(mac, ref tmpMac) == true)

@@ -12,6 +12,7 @@ using CydeRio.Utilities.DataBaseUnit;
 using CydeRio.Utilities.DataTableUnit;
 using CydeRio.Utilities.VI;
 using CydeRio.Properties;
+using A9EKM_SME_XT01;
 
 namespace CydeRio.SubWindows
 {
