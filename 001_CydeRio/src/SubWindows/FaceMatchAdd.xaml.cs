@@ -279,10 +279,13 @@ namespace CydeRio.SubWindows
         #region private void btnAdd_Click(object sender, RoutedEventArgs e)
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            // The first list entry is the primary address and always overrides what was typed; the
-            // list must not be empty here.
-            object tmpdata = cbxHost.Items[0];
-            txtHost.Text = (string)tmpdata;
+            // The first list entry is the primary address and overrides what was typed; with an
+            // empty list the typed address is used.
+            if (cbxHost.Items.Count > 0)
+            {
+                object tmpdata = cbxHost.Items[0];
+                txtHost.Text = (string)tmpdata;
+            }
             // 入力値を取得
             string fmIp = txtHost.Text;
             string fmPort = txtPort.Text;

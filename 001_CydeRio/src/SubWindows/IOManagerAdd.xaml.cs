@@ -171,17 +171,23 @@ namespace CydeRio.SubWindows
             {
 
                 // ••• 端末管理情報の設定
-                this.terminalSetToDB();
+                if (this.terminalSetToDB() == false)
+                {
+                    return (false);
+                }
 
             }
             else
             {
                 // ••• 端末管理情報の更新
-                this.terminalUpdateToDB();
+                if (this.terminalUpdateToDB() == false)
+                {
+                    return (false);
+                }
 
             }
 
-            // Reached whenever both input checks pass.
+            // Reached only when the database write succeeded.
             _status = 0;
 
             return (true);
