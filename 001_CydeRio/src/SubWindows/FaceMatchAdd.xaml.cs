@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CydeRio.Utilities;
-using CydeRio.Utilities.LogUnit;
 using CydeRio.Utilities.DataBaseUnit;
 using CydeRio.Utilities.DataTableUnit;
 using CydeRio.Utilities.ProtocolUnit;
@@ -280,10 +279,13 @@ namespace CydeRio.SubWindows
         #region private void btnAdd_Click(object sender, RoutedEventArgs e)
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            // The first list entry is the primary address and always overrides what was typed; the
-            // list must not be empty here.
-            object tmpdata = cbxHost.Items[0];
-            txtHost.Text = (string)tmpdata;
+            // The first list entry is the primary address and overrides what was typed; with an
+            // empty list the typed address is used.
+            if (cbxHost.Items.Count > 0)
+            {
+                object tmpdata = cbxHost.Items[0];
+                txtHost.Text = (string)tmpdata;
+            }
             // 入力値を取得
             string fmIp = txtHost.Text;
             string fmPort = txtPort.Text;
@@ -1445,7 +1447,7 @@ namespace CydeRio.SubWindows
 
             try
             {
-                mac = MacGet.Instance.getMacAddress(ipa);
+                mac = Utilities.SystemUnit.MacGet.Instance.getMacAddress(ipa);
 
                 string tmpMac = string.Empty;
                 if (ParseAddress.Instance.macAddressSet(mac, ref tmpMac) == true)
