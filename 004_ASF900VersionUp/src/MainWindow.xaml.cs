@@ -1,14 +1,15 @@
 using A9EKM_SME_XT01;
 using ASF900VersionUp.PageView;
 using ASF900VersionUp.SubWindows;
-using ASF900VersionUp.Utilities.CommonUnit;
+using ASF900VersionUp.Utilities;
 using ASF900VersionUp.Utilities.DataBaseUnit;
 using ASF900VersionUp.Utilities.DataTableUnit;
-using ASF900VersionUp.Utilities.FileUnit;
 using ASF900VersionUp.Utilities.KMSUnit;
-using ASF900VersionUp.Utilities.RegistUnit;
-using ASF900VersionUp.Utilities.StringChanger;
 using ASF900VersionUp.Utilities.SystemUnit;
+using CydeRio.Utilities;
+using CydeRio.Utilities.FileUnit;
+using CydeRio.Utilities.KMSUnit;
+using CydeRio.Utilities.SystemUnit;
 using Microsoft.Win32;
 using Npgsql;
 using System;
@@ -404,10 +405,10 @@ namespace ASF900VersionUp
         private void getLocalServerInfo()
         {
             // このサーバ(ローカル接続)のIP/MAC情報取得を取得する
-            if (ASF900VersionUp.Utilities.KMSUnit.LicenseKeyManage.Instance.getNetworkInfoByPc())
+            if (LicenseKeyManage.Instance.getNetworkInfoByPc())
             {
-                strFaceMatchIpAddress = ASF900VersionUp.Utilities.KMSUnit.LicenseKeyManage.Instance.IPaddressInfo;
-                strFaceMatchMacAddress = ASF900VersionUp.Utilities.KMSUnit.LicenseKeyManage.Instance.MACaddressInfo;
+                strFaceMatchIpAddress = LicenseKeyManage.Instance.IPaddressInfo;
+                strFaceMatchMacAddress = LicenseKeyManage.Instance.MACaddressInfo;
             }
 
             System.Globalization.CultureInfo ci = System.Threading.Thread.CurrentThread.CurrentCulture;
@@ -1512,8 +1513,8 @@ namespace ASF900VersionUp
             catch (NpgsqlException nge)
             {
                 message = message + nge.Message;
-                LogWrite.logWrite("Error", "[executeSql] SQL Execute failed [" + sql + "]... / " + nge.Code + " : " + message);
-                switch (nge.Code)
+                LogWrite.logWrite("Error", "[executeSql] SQL Execute failed [" + sql + "]... / " + (nge as PostgresException)?.SqlState + " : " + message);
+                switch ((nge as PostgresException)?.SqlState)
                 {
                     // 42710 is the PostgreSQL "duplicate object" code, so re-running a script that
                     // creates an existing object counts as success.
@@ -1607,9 +1608,9 @@ namespace ASF900VersionUp
             // mdfb_attr.idxはここで固定でいい(同じマシン＝DBSS)
             string orgfilepath = PROGRAM_FILE_PATH + "\\mddb\\01_face\\face";
             
-            string idxOrgfilepath = had.ParentDirectoryGet(orgfilepath) + "\\mddb_attr.idx";
+            string idxOrgfilepath = had.parentDirectoryGet(orgfilepath) + "\\mddb_attr.idx";
             string nowdatetime = DateTime.Now.ToString("yyyyMMddHHmmss");
-            string idxPreFilepath = had.ParentDirectoryGet(orgfilepath) + "\\mddb_attr_" + nowdatetime + ".idx";
+            string idxPreFilepath = had.parentDirectoryGet(orgfilepath) + "\\mddb_attr_" + nowdatetime + ".idx";
             // Keeps a timestamped copy of the index before it is rewritten in place. File.Copy
             // throws if a copy with the same second-resolution name already exists.
             File.Copy(idxOrgfilepath, idxPreFilepath);

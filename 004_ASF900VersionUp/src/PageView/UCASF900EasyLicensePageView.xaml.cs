@@ -1,8 +1,10 @@
-using ASF900VersionUp.Utilities.CommonUnit;
+using CydeRio.Utilities.CommonUnit;
 using ASF900VersionUp.Utilities.DataBaseUnit;
 using ASF900VersionUp.Utilities.DataTableUnit;
 using ASF900VersionUp.Utilities.KMSUnit;
 using ASF900VersionUp.Utilities.SystemUnit;
+using CydeRio.Utilities.KMSUnit;
+using CydeRio.Utilities.SystemUnit;
 using Npgsql;
 using System;
 using System.Data;
@@ -430,7 +432,7 @@ namespace ASF900VersionUp.PageView
                             NpgsqlConnection NpgsqlConnect = null;
                             // With no database connection nothing is inserted and the rows keep
                             // state 2.
-                            if( !dbConnect.ConnectPostgre( localIpAddr, database, out NpgsqlConnect ) )
+                            if( !dbConnect.ConnectPostgre( localIpAddr, database, ref NpgsqlConnect ) )
                             {
                                 MessageBox.Show( ASF900VersionUp.Properties.Resources.dmsg0202, ASF900VersionUp.Properties.Resources.dmsg0040, MessageBoxButton.OK, MessageBoxImage.Stop );
                                 return;
@@ -558,7 +560,7 @@ namespace ASF900VersionUp.PageView
                 // RegKey shorter than 19 characters throws here.
                 regKey2 = (string)regKey.Substring(0, 4) + (string)regKey.Substring(5, 4) + (string)regKey.Substring(10, 4) + (string)regKey.Substring(15, 4);
 
-                if (LicenseKeyManage.Instance.GetLicenseNameFromRegsirationKey(regKey2, out licName, out chNumber))
+                if (LicenseKeyManage.Instance.GetLicenseNameFromRegsirationKey(regKey2, ref licName, ref chNumber))
                 {
                     Console.WriteLine("licenseName=" + licName);
                     if (licName == "People search base license(1000ID)")
@@ -939,7 +941,7 @@ namespace ASF900VersionUp.PageView
                             // If the key cannot be resolved, LicenseName and ChNumber keep their
                             // earlier values and the demo test below uses whatever is already in
                             // the row.
-                            if ( LicenseKeyManage.Instance.GetLicenseNameFromRegsirationKey( regKey2, out licName, out chNumber ) )
+                            if ( LicenseKeyManage.Instance.GetLicenseNameFromRegsirationKey( regKey2, ref licName, ref chNumber ) )
                             {
                                 dr2[ "LicenseName" ] = licName;
                                 dr2[ "ChNumber" ] = chNumber;
@@ -1067,12 +1069,12 @@ namespace ASF900VersionUp.PageView
             int chnum = 0;
             // _RegistrationNo is updated as soon as the key decodes, even if the integrity check
             // then fails.
-            if ( LicenseKeyManage.Instance.GetCheckRegistKeyInfo( strRegistKey, out strRegistrationNo, out tmpProductNo, out tmpModelCode, out tmpMemNo ) )
+            if ( LicenseKeyManage.Instance.GetCheckRegistKeyInfo( strRegistKey, ref strRegistrationNo, ref tmpProductNo, ref tmpModelCode, ref tmpMemNo ) )
             {
                 _RegistrationNo = strRegistrationNo;
 
                 string tmpModelName = string.Empty;
-                if ( LicenseKeyManage.Instance.CheckRegistKeyIntegrity( tmpProductNo, tmpMemNo, out actflag, out chnum, out tmpModelName ) )
+                if ( LicenseKeyManage.Instance.CheckRegistKeyIntegrity( tmpProductNo, tmpMemNo, ref actflag, ref chnum, ref tmpModelName ) )
                 {
                     ret = true;
                     ModelName = tmpModelName;
@@ -1112,10 +1114,10 @@ namespace ASF900VersionUp.PageView
 
             try
             {
-                if ( DbConnect.Instance.ConnectPostgre( localIpAddr, database, out NpgsqlConnect ) )
+                if ( DbConnect.Instance.ConnectPostgre( localIpAddr, database, ref NpgsqlConnect ) )
                 {
                     NpgsqlDataReader dataReader = null;
-                    if ( DbLicenseInfo.Instance.licenseInfoGet( NpgsqlConnect, out dataReader ) )
+                    if ( DbLicenseInfo.Instance.licenseInfoGet( NpgsqlConnect, ref dataReader ) )
                     {
                         licenseDataSet( dataReader );
                     }
@@ -1174,18 +1176,18 @@ namespace ASF900VersionUp.PageView
                     // added to licInfoTable but not shown.
                     if (license_key_state == 1)
                     {
-                        if (LicenseKeyManage.Instance.GetCheckRegistKeyInfo(license_key, out licRetRegistrationNo, out licRetProductNo, out licRetModelCode, out licRetMemCode))
+                        if (LicenseKeyManage.Instance.GetCheckRegistKeyInfo(license_key, ref licRetRegistrationNo, ref licRetProductNo, ref licRetModelCode, ref licRetMemCode))
                         {
                             // The database keeps the bare 16-character key; it is put back into
                             // dashed form to match the RegKey format used everywhere else on this
                             // page.
                             string regKeyStr = license_key.Substring(0, 4) + "-" + license_key.Substring(4, 4) + "-" + license_key.Substring(8, 4) + "-" + license_key.Substring(12, 4);
                             //--- 2018/06/18 ---
-                            LicenseKeyManage.Instance.GetProductNoFromModelCode(licRetProductNo, out licRetProduct);
+                            LicenseKeyManage.Instance.GetProductNoFromModelCode(licRetProductNo, ref licRetProduct);
 
                             DataRow drTmp = MainWindow.licTable.NewRow();
                             drTmp["RegKey"] = regKeyStr;
-                            LicenseKeyManage.Instance.GetProductNoFromModelCode(licRetProductNo, out licRetProduct);
+                            LicenseKeyManage.Instance.GetProductNoFromModelCode(licRetProductNo, ref licRetProduct);
                             drTmp["ModelName"] = product;
                             drTmp["ActFlag"] = license_key_state;
                             drTmp["Actsts"] = ASF900VersionUp.Properties.Resources.stpMsg03010;

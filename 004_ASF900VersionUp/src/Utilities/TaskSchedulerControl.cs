@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Runtime.InteropServices;
 using System.Windows;
-using SME.Cs.SYSTEM;
 using System.Threading;
 using ASF900VersionUp.Utilities.SystemUnit;
 using ASF900VersionUp.Utilities;
+using CydeRio.Utilities.SystemUnit;
 
 
 namespace ASF900VersionUp.Utilities

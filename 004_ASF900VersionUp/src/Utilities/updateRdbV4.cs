@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections;
 using Npgsql;
 using ASF900VersionUp.Utilities.SystemUnit;
+using CydeRio.Utilities.SystemUnit;
 
 namespace ASF900VersionUp.Utilities
 {
@@ -687,7 +688,7 @@ namespace ASF900VersionUp.Utilities
             catch (NpgsqlException  e)
             {
                 message += e.Message;
-                switch (e.Code)
+                switch ((e as PostgresException)?.SqlState)
                 {
                     // 42P04 is PostgreSQL's duplicate_database code. An existing database counts
                     // as success, so creation can be repeated.
@@ -719,7 +720,7 @@ namespace ASF900VersionUp.Utilities
             catch (NpgsqlException e)
             {
                 message += e.Message;
-                switch (e.Code)
+                switch ((e as PostgresException)?.SqlState)
                 {
                     // 42710 is PostgreSQL's duplicate_object code. An existing role counts as
                     // success, so creation can be repeated.
@@ -749,7 +750,7 @@ namespace ASF900VersionUp.Utilities
             catch (NpgsqlException e)
             {
                 message += e.Message;
-                switch (e.Code)
+                switch ((e as PostgresException)?.SqlState)
                 {
                     // 42710 is treated as success, so a script that re-creates an existing object
                     // does not fail. Any other error only sets message and returns false.

@@ -125,6 +125,42 @@ namespace CydeRio.Utilities.SystemUnit
         }
 
         /// <summary>
+        /// ExtUacProcessStart と同じく管理者権限で起動し、終了まで待ちます。
+        /// </summary>
+        public bool ExtUacProcessStartWait(string fname)
+        {
+            return ExtUacProcessStartWait(fname, string.Empty);
+        }
+
+        public bool ExtUacProcessStartWait(string fname, string para)
+        {
+            bool ret = false;
+
+            try
+            {
+                ProcessStartInfo startInfo = new ProcessStartInfo();
+                startInfo.FileName = fname;
+                startInfo.Verb = "RunAs";
+                startInfo.Arguments = para;
+
+                //アプリケーション起動、終了待ち
+                using (Process myProcess = Process.Start(startInfo))
+                {
+                    myProcess.WaitForExit();
+                }
+
+                //戻り値の更新
+                ret = true;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+
+            return ret;
+        }
+
+        /// <summary>
         /// GetProcessesByName takes the name without ".exe". Every matching process is killed, and
         /// each failure shows its own message while the loop goes on.
         /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using Npgsql;
+using CydeRio.Utilities;
 
 
 namespace ASF900VersionUp.Utilities.DataTableUnit
@@ -629,7 +630,7 @@ namespace ASF900VersionUp.Utilities.DataTableUnit
                 // Always returns true.
                 string ipaddress = (string)row[SV_IP_ADDRESS];
 
-                if (CommonUnit.Utility.Instance.ipV4AddressSameCheck(checkIp, ipaddress))
+                if (Utility.Instance.ipV4AddressSameCheck(checkIp, ipaddress))
                 {
                     string node = "BRK";
 
@@ -930,7 +931,7 @@ namespace ASF900VersionUp.Utilities.DataTableUnit
                 short iNodeNumber = (short)row[SV_NODE_NO];
                 string strIp = (string)row[SV_IP_ADDRESS];
 
-                if (CommonUnit.Utility.Instance.ipV4AddressSameCheck(strIp, faceIp))
+                if (Utility.Instance.ipV4AddressSameCheck(strIp, faceIp))
                 {
                     fmNodeIpCheckFlag = false;
                     break;

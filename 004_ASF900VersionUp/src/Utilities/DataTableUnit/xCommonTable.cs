@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Diagnostics;
-using ASF900VersionUp.Utilities.CommonUnit;
+using CydeRio.Utilities.CommonUnit;
 
 namespace ASF900VersionUp.Utilities.DataTableUnit
 {

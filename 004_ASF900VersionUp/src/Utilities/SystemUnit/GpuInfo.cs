@@ -1,5 +1,4 @@
 using ASF900VersionUp.Utilities;
-using ASF900VersionUp.Utilities.FileSystemUnit;
 using ASF900VersionUp.Utilities.SystemUnit;
 using System;
 using System.Collections.Generic;
