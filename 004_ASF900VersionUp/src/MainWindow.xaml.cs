@@ -493,7 +493,8 @@ namespace ASF900VersionUp
             if (!InstallStart.Instance.installTableSet(installTable, bMasterMode, progpath, ref errmsg))
             {
                 LogWrite.logWrite("Error", "[programUpdateStart] Program update sequence read failed.");
-                doingInformationWriteMain(ASF900VersionUp.Properties.Resources.stpMsg02005, string.Empty, errmsg);
+                bProgUpdateResult = false;
+                doingInformationWrite(ASF900VersionUp.Properties.Resources.stpMsg02005, string.Empty, errmsg);
                 return;
             }
 
@@ -559,8 +560,6 @@ namespace ASF900VersionUp
         {
             if (bProgUpdateResult)
             {
-                // Reached even when the sequence table failed to load, because bProgUpdateResult
-                // is only cleared by a failed step.
                 doingInformationWrite(ASF900VersionUp.Properties.Resources.stpMsg02010, string.Empty, ASF900VersionUp.Properties.Resources.stpMsg02011);
                 //画面の進捗メッセージ設定
                 this.Dispatcher.Invoke(new messageDelegate(this.nextButtonEnable));
