@@ -7,8 +7,6 @@ using System.Threading;
 using TokenAuth;
 using CydeRio.Utilities;
 using CydeRio.Utilities.CommonUnit;
-using CydeRio.Utilities.NodeDefUnit;
-using CydeRio.Utilities.SocketUnit;
 using CydeRio.Utilities.DataBaseUnit;
 using CydeRio.Utilities.FileUnit;
 using CydeRio.SubWindows;

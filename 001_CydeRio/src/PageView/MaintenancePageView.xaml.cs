@@ -15,6 +15,7 @@ using CydeRio.SubWindows;
 using CydeRio.Utilities;
 using CydeRio.Utilities.FileUnit;
 using CydeRio.Utilities.SystemUnit;
+using ASF900UtilityTool.Utility.ProcessUnit;
 using CydeRio.Properties;
 
 namespace CydeRio.PageView

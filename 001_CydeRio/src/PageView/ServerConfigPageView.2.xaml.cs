@@ -2,8 +2,6 @@ using Npgsql;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using CydeRio.DB;
-using CydeRio.ServerConfigALL;
 using CydeRio.Utilities.SystemUnit;
 
 namespace CydeRio.PageView

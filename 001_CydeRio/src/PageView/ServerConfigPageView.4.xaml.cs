@@ -829,9 +829,10 @@ namespace CydeRio.PageView
                 errNodeIpaList = string.Empty;
                 queryString = "select alive_monitoring_info_id, ip_address, port, node_type, node_no, node_br_no, server_state from alive_monitoring_info " + nodeSearchSql2 + nodeSearchSql3;
 
-                command = new NpgsqlCommand(queryString, ommConnection);
-                // The first reader is not closed before this second ExecuteReader on the same
+                // The first reader is closed before this second ExecuteReader on the same
                 // connection.
+                record.Close();
+                command = new NpgsqlCommand(queryString, ommConnection);
                 record = command.ExecuteReader();
                 while (record.Read())
                 {

@@ -1,4 +1,3 @@
-using CydeRio.Component;
 using CydeRio.Utilities;
 using System;
 using System.Data;
@@ -131,7 +130,7 @@ namespace CydeRio.PageView
 
                 //UTC時刻取得
                 DateTime dtPreUtc = DateTime.Now;
-                String updateUtc = CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
+                String updateUtc = Utilities.CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
                 
                 //1号機IP
                 var strSql = "update  parameter_info set value = @value, update_datetime = '" + updateUtc + "' ";
@@ -613,7 +612,7 @@ namespace CydeRio.PageView
             //UTC時刻取得
             DateTime dtPreUtc = DateTime.Now;
             // The local time is converted to a UTC string and embedded as a literal in the SQL.
-            String updateUtc = CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
+            String updateUtc = Utilities.CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
             //SQLを作成
             string strSql = "UPDATE camera_info SET delete_flg = 1, update_datetime = '" + updateUtc +"' WHERE camera_info_id = " + cid.ToString() + ";";
 
@@ -872,7 +871,7 @@ namespace CydeRio.PageView
 
             //UTC時刻取得
             DateTime dtPreUtc = DateTime.Now;
-            String updateUtc = CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
+            String updateUtc = Utilities.CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
             //SQLを作成
             string strSql = "UPDATE server_linked_camera_info SET delete_flg = 1, update_datetime = '" + updateUtc + "' WHERE alive_monitoring_info_id = " + aliveId.ToString() + ";";
 
@@ -912,7 +911,7 @@ namespace CydeRio.PageView
 
             //UTC時刻取得
             DateTime dtPreUtc = DateTime.Now;
-            String updateUtc = CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
+            String updateUtc = Utilities.CommonUnit.DtimeConvert.Instance.ConvertLocalToUtcDatetime(dtPreUtc);
             //SQLを作成
             string strSql = "UPDATE server_linked_camera_info SET delete_flg = 1, update_datetime = '" + updateUtc + "' WHERE server_linked_camera_info_id = " + linkId.ToString() + ";";
 

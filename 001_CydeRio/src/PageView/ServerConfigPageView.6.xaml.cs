@@ -8,22 +8,15 @@ using System.Net.NetworkInformation;
 
 using CydeRio.UserControls;
 using CydeRio.Utilities;
-using CydeRio.CommandView;
-using CydeRio.MB01_SS;
 using CydeRio.Utilities.DataBaseUnit;
-using CydeRio.MB08_ADS;
 using CydeRio.MapView;
 using Npgsql;
 using System.Data;
 using System.Media;
 
-using CydeRio.Utilities.DataSetUnit;
 using System.Windows.Threading;
-using CydeRio.MB06_WebCommon;
 using System.Data.Common;
-using CydeRio.RedisUnit;
 using System.Threading;
-using CydeRio.XcodeUnit;
 
 namespace CydeRio.PageView
 {
@@ -218,7 +211,7 @@ namespace CydeRio.PageView
 					}
 				case 2:
 					{
-						ret = Convert.ToInt32(TERM_DEFAULT_TYPE_PANA);
+						ret = Convert.ToInt32(TERM_DEFAULT_TYPE_MELBETEC);
 						break;
 					}
 				case 4:

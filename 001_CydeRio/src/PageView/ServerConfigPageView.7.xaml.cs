@@ -11,9 +11,6 @@ using System.Threading;
 using CydeRio.Properties;
 using CydeRio.MapView;
 using CydeRio.SubWindows;
-using CydeRio.Database;
-using CydeRio.FileOutput;
-using CydeRio.FileAccess;
 using Npgsql;
 
 using A9EKM_SME_XT01;

@@ -6,11 +6,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Npgsql;
 using CydeRio;
-using CydeRio.LanguageManagerMgr;
-using CydeRio.LoggingControl;
 using CydeRio.Utilities;
 using CydeRio.Utilities.DataBaseUnit;
-using CydeRio.ControlClass;
 using CydeRio.Utilities.ProtocolUnit;
 using CydeRio.Utilities.KMSUnit;
 
@@ -611,7 +608,7 @@ namespace CydeRio.PageView
         {
             // The mutex keeps this load and other loaders from running over the node tables at the
             // same time. Each return path below must release it before it leaves.
-            this.mxNodeDataLoad.WaitOne();
+            mxNodeDataLoad.WaitOne();
             // サーバ情報ロード
             // テーブル初期化
             nodeTableInit();
@@ -711,7 +708,7 @@ namespace CydeRio.PageView
                     // check : _strBrkIpAddressが存在しない
                     if (((this._strBrkIpAddress == string.Empty) || (this._strBrkPortNo == string.Empty)) || (this._strBrkMacAddress == string.Empty))
                     {
-                        this.mxNodeDataLoad.ReleaseMutex();
+                        mxNodeDataLoad.ReleaseMutex();
                         this.ucBrkServerSelect.cbxServerSel.Focus();
                         MessageBox.Show("Broker Not Registered!!(dummy)");
                         return;
@@ -730,7 +727,7 @@ namespace CydeRio.PageView
                 }
                 else
                 {
-                    this.mxNodeDataLoad.ReleaseMutex();
+                    mxNodeDataLoad.ReleaseMutex();
                     this.ucBrkServerSelect.cbxServerSel.Focus();
                     MessageBox.Show("Broker Not Registered!!(dummy2)");
                     return;
@@ -755,7 +752,7 @@ namespace CydeRio.PageView
                 cameraCount = 0;
                 this.ucBrokerPage.lblCameraEntryNo.Content = "0";
             }
-            this.mxNodeDataLoad.ReleaseMutex();
+            mxNodeDataLoad.ReleaseMutex();
         }
         #endregion
 
@@ -898,7 +895,7 @@ namespace CydeRio.PageView
 
         private void cameraInfoSet()
         {
-            string selectIp = this.strCameraIpAddress;
+            string selectIp = strCameraIpAddress;
             foreach (DataRow dr in cameraInfoTable.Rows)
             {
                 string camIp = (string)dr["CamIpa"];
