@@ -109,6 +109,12 @@ namespace CydeRio.PageView
             this.cameraInfoTable.Columns.Add("StreamResolution", typeof(string));
             this.cameraInfoTable.Columns.Add("Ssl", typeof(string));
             this.cameraInfoTable.Columns.Add("Mask", typeof(int));
+            // カメラ編集画面に渡す顔検出設定
+            this.cameraInfoTable.Columns.Add("FaceDet", typeof(bool));
+            this.cameraInfoTable.Columns.Add("FaceSense", typeof(string));
+            this.cameraInfoTable.Columns.Add("FaceServer", typeof(string));
+            this.cameraInfoTable.Columns.Add("SuperDynamic", typeof(string));
+            this.cameraInfoTable.Columns.Add("TransCycle", typeof(string));
 
             cameraInfoTableInit();
         }
