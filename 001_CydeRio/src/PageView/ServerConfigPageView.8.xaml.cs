@@ -442,14 +442,17 @@ namespace CydeRio.PageView
                     }
                     string host = (string)dr["Host"];
                     string mac = (string)dr["Mac"];
+                    string kind = (type.Length == 9) ? (type.Substring(0, 3) + "000" + type.Substring(6, 3)) : type;
+                    // 管理端末（デスク）はMACアドレス、その他はIPアドレスで識別する
                     string addr = host;
-                    if (!Utility.Instance.ipV4AddressCheck(host, false) && Utility.Instance.macAddressCheck(mac, string.Empty, false))
+                    bool macValid = Utility.Instance.macAddressCheck(mac, string.Empty, false);
+                    if (macValid && ((kind == TERM_ASM970) || (kind == TERM_GSCDESK) || !Utility.Instance.ipV4AddressCheck(host, false)))
                     {
                         addr = mac.Substring(0, 2) + ":" + mac.Substring(2, 2) + ":" + mac.Substring(4, 2) + ":"
                              + mac.Substring(6, 2) + ":" + mac.Substring(8, 2) + ":" + mac.Substring(10, 2);
                     }
                     string termIcon = terminalErrorCheck((int)dr["Seq"]) ? "terminal_err.png" : "terminal.png";
-                    termItem.Items.Add(nodeTreeItemCreate(termIcon, clientHeader + " " + terminalTypeConvert(type) + " [" + addr + "]"));
+                    termItem.Items.Add(nodeTreeItemCreate(termIcon, clientHeader + " " + terminalKindNameGet(kind) + " [" + addr + "]"));
                 }
 
                 // IO管理装置、IOユニット
@@ -473,6 +476,34 @@ namespace CydeRio.PageView
             {
                 mxNodeTreeView.ReleaseMutex();
             }
+        }
+
+        /// <summary>
+        /// 端末種別の表示名（nodeTreeSelectedItemが端末種別の判定に使う文字列）
+        /// </summary>
+        private string terminalKindNameGet(string kind)
+        {
+            long code = -1;
+            switch (kind)
+            {
+                case TERM_ASM970: code = 20014015; break;
+                case TERM_ASC970: code = 20014016; break;
+                case TERM_ASM200: code = 20014017; break;
+                case TERM_ASM300: code = 20014022; break;
+                case TERM_GSCDESK: code = 20014020; break;
+                case TERM_GSCCENTER: code = 20014021; break;
+                case TERM_VISERVER: code = 20014026; break;
+                case TERM_VICLIENT: code = 20014028; break;
+                case TERM_FACEALERT: code = 20014029; break;
+                case TERM_OTHERS: code = 20014030; break;
+                case TERM_MISTONES: code = 20014031; break;
+                case TERM_MISTONEC: code = 20014032; break;
+            }
+            if (code == -1)
+            {
+                return terminalTypeConvert(kind);
+            }
+            return LangManager.Instance.GetMessage(code);
         }
 
         /// <summary>
