@@ -6,5 +6,6 @@ namespace CydeRio.SubWindows
     public static class DatabaseUI
     {
         public const int Add = 0;       // 追加
+        public const int Update = 1;    // 変更
     }
 }
