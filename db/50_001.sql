@@ -1,7 +1,7 @@
--- 001_CydeRio: the broker's tables that the configuration tool reads and writes (BRK), and the
--- parameter rows it reads from BRK and OMM. Run after 00_roles.sql and 10_omm.sql. Another part may
--- have created a table already: the columns 001 uses are added where they are missing. Run again, it
--- changes nothing.
+-- 001_CydeRio: the broker's tables that the configuration tool reads and writes (BRK), the licence
+-- list (OMM), and the parameter rows it reads from BRK and OMM. Run after 00_roles.sql and
+-- 10_omm.sql. Another part may have created a table already: the columns 001 uses are added where
+-- they are missing. Run again, it changes nothing.
 \connect "BRK"
 SET ROLE "BRK_USER";
 CREATE TABLE IF NOT EXISTS parameter_info (
@@ -127,6 +127,24 @@ ALTER TABLE iounit_action
     ADD COLUMN IF NOT EXISTS create_datetime timestamp,
     ADD COLUMN IF NOT EXISTS update_user varchar(64),
     ADD COLUMN IF NOT EXISTS update_datetime timestamp;
+CREATE TABLE IF NOT EXISTS mail_server_info (
+    mail_server_info_id serial PRIMARY KEY,
+    sender_name varchar(256),
+    src_mail_address varchar(256),
+    mail_user_name varchar(256),
+    mail_password varchar(256),
+    ssl smallint DEFAULT 0,
+    smtp_server_address varchar(64),
+    pop_server_address varchar(64),
+    port_number varchar(16),
+    authentication_type smallint DEFAULT 0,
+    alarm_mail_template_path varchar(1024),
+    delete_flg smallint DEFAULT 0,
+    create_user varchar(64),
+    create_datetime timestamp,
+    update_user varchar(64),
+    update_datetime timestamp
+);
 -- A broker that is also its own face-match server (node 1), on this machine.
 INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_datetime, update_user, update_datetime) VALUES
     (1, 'broker_1', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
@@ -142,6 +160,20 @@ INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_da
 ON CONFLICT (key1, key2) DO NOTHING;
 \connect "OMM"
 SET ROLE "OMM_USER";
+-- The licence page reads the columns by position: 1 key, 2 state, 3 product, 4 name, 5 channels.
+CREATE TABLE IF NOT EXISTS license_info (
+    license_info_id serial PRIMARY KEY,
+    license_key varchar(32),
+    license_key_state smallint,
+    product varchar(64),
+    license_name varchar(128),
+    ch_numbar smallint,
+    expiration_date timestamp,
+    create_user varchar(64),
+    create_datetime timestamp,
+    update_user varchar(64),
+    update_datetime timestamp
+);
 INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_datetime, update_user, update_datetime) VALUES
     (1, 'broker_1', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'brokermanager_ip_address', '127.0.0.1', 'system', now(), 'system', now()),

@@ -94,7 +94,7 @@ namespace CydeRio.PageView
         // 端末情報
         TERMINAL_SETTING_LABEL = 20014001,
         TERMINAL_TYPE_HEADER = 20014008,
-        REMAKS_HEADER = 20014002,
+        REMAKS_HEADER = 20014006,
 
         // IO管理装置、IOユニット
         EDIT_IOMANAGER_LABEL = 20014027,
