@@ -201,7 +201,7 @@ namespace ASF900UtilityTool.Properties
 
         // EXT01監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_EXT01_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check EXT01")]
         public string EXT01_MONITOR_TASK
         {
             get { return ((string)(this["EXT01_MONITOR_TASK"])); }
@@ -225,7 +225,7 @@ namespace ASF900UtilityTool.Properties
 
         // MSM監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_MSM_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check MSM")]
         public string MSM_MONITOR_TASK
         {
             get { return ((string)(this["MSM_MONITOR_TASK"])); }
@@ -249,7 +249,7 @@ namespace ASF900UtilityTool.Properties
 
         // BM監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_BM_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check BM")]
         public string BM_MONITOR_TASK
         {
             get { return ((string)(this["BM_MONITOR_TASK"])); }
@@ -273,7 +273,7 @@ namespace ASF900UtilityTool.Properties
 
         // FVC監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_FVC_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 Fvcheck")]
         public string FVC_MONITOR_TASK
         {
             get { return ((string)(this["FVC_MONITOR_TASK"])); }
@@ -297,7 +297,7 @@ namespace ASF900UtilityTool.Properties
 
         // BRK01監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_BRK01_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check BRK01")]
         public string BRK01_MONITOR_TASK
         {
             get { return ((string)(this["BRK01_MONITOR_TASK"])); }
@@ -321,7 +321,7 @@ namespace ASF900UtilityTool.Properties
 
         // BRK03監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_BRK03_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check BRK03")]
         public string BRK03_MONITOR_TASK
         {
             get { return ((string)(this["BRK03_MONITOR_TASK"])); }
@@ -345,7 +345,7 @@ namespace ASF900UtilityTool.Properties
 
         // EXT06監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_EXT06_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check EXT06")]
         public string EXT06_MONITOR_TASK
         {
             get { return ((string)(this["EXT06_MONITOR_TASK"])); }
@@ -369,7 +369,7 @@ namespace ASF900UtilityTool.Properties
 
         // PPS監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_PPS_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check PPS")]
         public string PPS_MONITOR_TASK
         {
             get { return ((string)(this["PPS_MONITOR_TASK"])); }
@@ -393,7 +393,7 @@ namespace ASF900UtilityTool.Properties
 
         // IOM監視タスク名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_IOM_MONITOR")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950 check IOM")]
         public string IOM_MONITOR_TASK
         {
             get { return ((string)(this["IOM_MONITOR_TASK"])); }
