@@ -1902,8 +1902,8 @@ namespace ASF900VersionUp
                     {
                         while (dr.Read())
                         {
-                            // The first column of pg_database is the database name.
-                            if (strDbName == (string)dr[0])
+                            // The database name is read by column name: since PostgreSQL 12 the first column is oid.
+                            if (strDbName == (string)dr["datname"])
                             {
                                 iMode = 1;
                                 break;
