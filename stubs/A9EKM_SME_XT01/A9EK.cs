@@ -21,8 +21,8 @@ namespace A9EKM_SME_XT01
     /// </summary>
     public class A9EK
     {
-        public const int A9EK_RESULT_OK = 0;
-        public const int A9EK_RESULT_NG = 1;
+        private const int A9EK_RESULT_OK = 0;
+        private const int A9EK_RESULT_NG = 1;
 
         private const string REG_KEY = @"Software\WOW6432Node\Lorvolin\ASF950";
 
