@@ -10,7 +10,7 @@ namespace CydeRio
         public const long B10012_Close = 10012019;
         public const long B10012_Update = 10012002;
         public const long B10012_UpdateClose = 10012021;
-        public const long B20010107_Cam = 20010108;
+        public const long B20010107_Cam = 20010107;
         public const long C10013_NO = 10013009;
         public const long C10013_PortNo = 10013002;
         public const long C20017_ActionList = 20017011;
