@@ -44,11 +44,11 @@ ALTER TABLE camera_info
     ADD COLUMN IF NOT EXISTS camera_user varchar(64),
     ADD COLUMN IF NOT EXISTS camera_password varchar(64),
     ADD COLUMN IF NOT EXISTS alarm_notification_terminal varchar(1024),
-    ADD COLUMN IF NOT EXISTS mail_enable varchar(8),
+    ADD COLUMN IF NOT EXISTS mail_enable smallint,
     ADD COLUMN IF NOT EXISTS dest_mail_address varchar(1024),
-    ADD COLUMN IF NOT EXISTS mail_image_sending varchar(8),
+    ADD COLUMN IF NOT EXISTS mail_image_sending smallint,
     ADD COLUMN IF NOT EXISTS alarm_mail_tmplate_path varchar(1024),
-    ADD COLUMN IF NOT EXISTS camera_type varchar(8),
+    ADD COLUMN IF NOT EXISTS camera_type smallint,
     ADD COLUMN IF NOT EXISTS stream_resolution integer,
     ADD COLUMN IF NOT EXISTS stream_aspect_ratio integer,
     ADD COLUMN IF NOT EXISTS vi_camera_id bigint,
@@ -102,6 +102,20 @@ ALTER TABLE terminal_info
     ADD COLUMN IF NOT EXISTS create_datetime timestamp,
     ADD COLUMN IF NOT EXISTS update_user varchar(64),
     ADD COLUMN IF NOT EXISTS update_datetime timestamp;
+-- 001 inserts nodes and terminals without their id: where another part made the id column
+-- without a default, it gets a sequence that starts after the rows there.
+DO $$
+DECLARE t text; c text;
+BEGIN
+    FOR t, c IN SELECT table_name, column_name FROM information_schema.columns
+        WHERE table_schema = 'public' AND column_default IS NULL
+          AND (table_name, column_name) IN (('alive_monitoring_info', 'alive_monitoring_info_id'), ('terminal_info', 'terminal_info_id'))
+    LOOP
+        EXECUTE format('CREATE SEQUENCE %I OWNED BY %I.%I', c || '_seq', t, c);
+        EXECUTE format('SELECT setval(%L, (SELECT COALESCE(max(%I), 0) + 1 FROM %I), false)', c || '_seq', c, t);
+        EXECUTE format('ALTER TABLE %I ALTER COLUMN %I SET DEFAULT nextval(%L)', t, c, c || '_seq');
+    END LOOP;
+END $$;
 CREATE TABLE IF NOT EXISTS iounit_info (iounit_info_id bigserial);
 ALTER TABLE iounit_info
     ADD COLUMN IF NOT EXISTS iounit_info_id bigserial,

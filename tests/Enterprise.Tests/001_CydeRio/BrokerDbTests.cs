@@ -44,7 +44,7 @@ namespace Enterprise.Tests.CydeRio
             string emsg = string.Empty;
             using (NpgsqlConnection conn = Open())
             {
-                Assert.True(DbCameraInfo.Instance.cameraInfoInsert(conn, ci, "0", "0", "", "", "", "1", ref camId, ref emsg), emsg);
+                Assert.True(DbCameraInfo.Instance.cameraInfoInsert(conn, ci, "0", "0", "", "0", "", "1", ref camId, ref emsg), emsg);
             }
             return camId;
         }
