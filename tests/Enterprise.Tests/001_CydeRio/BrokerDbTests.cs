@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Enterprise.Tests.CydeRio
 {
-    // The windows' database steps against the local BRK database (db/50_001.sql), each step on the
+    // The windows' database steps against the local BRK database (db/30_brk.sql), each step on the
     // connection the window gives it. The rows carry addresses of their own and are removed afterwards.
     public class BrokerDbTests
     {
