@@ -88,6 +88,8 @@ CREATE TABLE age_and_sex_statistical_info_detail (id bigserial PRIMARY KEY);
 CREATE TABLE rt_alarm_reservation (id bigserial PRIMARY KEY);
 -- Authentication results (004: TRUNCATE of the table cleanup step; 005: emptied by the initialize).
 CREATE TABLE tmp_receive_info (id bigserial PRIMARY KEY);
+-- Its processing history (005: emptied by the initialize).
+CREATE TABLE tmp_receive_info_process_history (id bigserial PRIMARY KEY);
 
 INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_datetime, update_user, update_datetime) VALUES
     (1, 'img_save_path', 'camera', '/var/lib/asf900/img/thumbnail', 'system', now(), 'system', now()),

@@ -8,6 +8,11 @@ CREATE TABLE mddb_info (
     mddb_path varchar(1024) NOT NULL,
     to_data_id_mem varchar(32) DEFAULT '0'
 );
+-- Face data of the index, whose _<date> tables 003 and 007 read and drop (004: the lowest mddb_id and its object_id).
+CREATE TABLE face_md_data_related_info (
+    object_id varchar(32) NOT NULL,
+    mddb_id varchar(32) NOT NULL
+);
 -- Registration work (004: VACUUM of the SQL step; 005: emptied by the initialize).
 CREATE TABLE regist_work (regist_work_id bigint PRIMARY KEY);
 

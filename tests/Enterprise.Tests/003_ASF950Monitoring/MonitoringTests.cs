@@ -59,7 +59,7 @@ namespace Enterprise.Tests.ASF950Monitoring
 
         private static void dropTables()
         {
-            TestDb.Mm("DO $$DECLARE t text; BEGIN FOR t IN SELECT tablename FROM pg_tables WHERE tablename LIKE 'face_md_data_related_info%' LOOP EXECUTE 'DROP TABLE ' || quote_ident(t); END LOOP; END$$");
+            TestDb.Mm("DO $$DECLARE t text; BEGIN FOR t IN SELECT tablename FROM pg_tables WHERE tablename LIKE 'face_md_data_related_info\\_%' LOOP EXECUTE 'DROP TABLE ' || quote_ident(t); END LOOP; END$$");
         }
     }
 }
