@@ -105,7 +105,7 @@ namespace ASF900UtilityTool.Properties
 
         // 警報照合依頼の取込フォルダ
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("C:\\ASF900\\fviles")]
+        [global::System.Configuration.DefaultSettingValueAttribute("C:\\ASF900\\FvCheck\\fvfiles")]
         public string FVILES_PATH
         {
             get { return ((string)(this["FVILES_PATH"])); }
