@@ -1,0 +1,1 @@
+schtasks /Change /TN "ASF950 check EXT01" /ENABLE
