@@ -135,6 +135,14 @@ namespace ASF900UtilityTool.Properties
             get { return ((bool)(this["RESTORESQL_SAVE"])); }
         }
 
+        // Redisサービス名
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_Redis")]
+        public string REDIS_TASK
+        {
+            get { return ((string)(this["REDIS_TASK"])); }
+        }
+
         // EXT01サービス名
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("ASF950_EXT01")]
@@ -197,6 +205,14 @@ namespace ASF900UtilityTool.Properties
         public string IOM_TASK
         {
             get { return ((string)(this["IOM_TASK"])); }
+        }
+
+        // HTTPDサービス名
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("ASF950_HTTPD")]
+        public string HTTPD_TASK
+        {
+            get { return ((string)(this["HTTPD_TASK"])); }
         }
 
         // EXT01監視タスク名

@@ -21,8 +21,10 @@ namespace ASF900UtilityTool.UserControls
         private const string COL_STATUS = "Status";
 
         // サービス名と、起動後に開始・停止前に止める監視タスク（起動順）
+        // 製品のサービスすべて（データ初期化はどれかが動作中なら拒否）。Redisは最初に起動し最後に停止
         private readonly string[][] procList = new string[][]
         {
+            new string[] { Settings.Default.REDIS_TASK },
             new string[] { Settings.Default.EXT01_TASK, Settings.Default.EXT01_MONITOR_TASK, Settings.Default.FVC_MONITOR_TASK },
             new string[] { Settings.Default.MSM_TASK, Settings.Default.MSM_MONITOR_TASK },
             new string[] { Settings.Default.BM_TASK, Settings.Default.BM_MONITOR_TASK },
@@ -31,6 +33,7 @@ namespace ASF900UtilityTool.UserControls
             new string[] { Settings.Default.EXT06_TASK, Settings.Default.EXT06_MONITOR_TASK },
             new string[] { Settings.Default.PPS_TASK, Settings.Default.PPS_MONITOR_TASK },
             new string[] { Settings.Default.IOM_TASK, Settings.Default.IOM_MONITOR_TASK },
+            new string[] { Settings.Default.HTTPD_TASK },
         };
 
         private DataTable procTable;
