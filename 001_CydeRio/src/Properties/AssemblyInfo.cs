@@ -1,2 +1,0 @@
-// log4net の設定ファイル（実行ファイルと同じフォルダ）
-[assembly: log4net.Config.XmlConfigurator(ConfigFile = "log4net.config")]
