@@ -689,10 +689,10 @@ namespace CydeRio.PageView
                 this.ucIOMgrPage.ucIOMgrInfo.tbkIpAddress.Text = iounitMgrIpa;
                 this.ucIOMgrPage.ucIOMgrInfo.tbkPortNo.Text = iounitMgrPort;
                 // A stored I/O manager sequence above 0 means one is registered, so the button
-                // offers delete; otherwise it offers register.
+                // offers edit; otherwise it offers register.
                 if (this.iounitMgrTermSeq > 0)
                 {
-                    // [削除]
+                    // [変更]
                     this.ucIOMgrPage.btnEdit.Content = LangManager.Instance.GetMessage(10012018);
                 }
                 else
