@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
-using Npgsql;
 using CydeRio.SubWindows;
-using CydeRio.Utilities.DataBaseUnit;
 
 namespace CydeRio.PageView
 {
@@ -78,43 +76,18 @@ namespace CydeRio.PageView
         }
 
         /// <summary>
-        /// アラームメール送信先ボタン押下時の処理
+        /// アラームメール送信先ボタン押下時の処理（参照のみ。メール設定はカメラと共に保存する）
         /// </summary>
         private void ucBtnAlarmMailEdit_Click(object sender, RoutedEventArgs e)
         {
-            long camId = -1L;
-            long slId = -1L;
-            long camInfoId = -1L;
-            if (!cameraIdGet(strCameraIpAddress, ref camId, ref slId, ref camInfoId))
-            {
-                return;
-            }
-
             int imgSend = 0;
             if (!int.TryParse(strMailImgSend, out imgSend))
             {
                 imgSend = 0;
             }
 
-            AlarmSetup dlg = new AlarmSetup(strMailAddr, strMailTmpPath, imgSend, AlarmSetup.MODE_EDIT);
+            AlarmSetup dlg = new AlarmSetup(strMailAddr, strMailTmpPath, imgSend);
             dlg.ShowDialog();
-
-            // OKで閉じた場合のみ登録する
-            if (dlg.CloseStatus != 1)
-            {
-                return;
-            }
-
-            string errmsg = string.Empty;
-            if (!cameraAlarmMailUpdateToDB(camInfoId, dlg.DestMailAddr, dlg.MailTemplatePath, dlg.MailImgSend.ToString(), ref errmsg))
-            {
-                string caption = LangManager.Instance.GetMessage(WTIP10011003);
-                MessageBox.Show(errmsg, caption, MessageBoxButton.OK, MessageBoxImage.Warning);
-            }
-
-            nodeDataLoadCommon();
-            nodeTreeView();
-            ServerPageReDraw();
         }
 
         /// <summary>
@@ -181,8 +154,11 @@ namespace CydeRio.PageView
             }
 
             string errmsg = string.Empty;
-            // アラーム通知先からIO管理装置を外してから、端末情報を削除する
-            iomgrDeleteAlarmNotificationFromDBsub(iounitMgrTermSeq, ref errmsg);
+            // IO管理装置を通知先にしているカメラがある場合のみ、通知先から外してから端末情報を削除する
+            if (iomgrAlarmNotifyCameraExist(iounitMgrTermSeq))
+            {
+                iomgrDeleteAlarmNotificationFromDBsub(iounitMgrTermSeq, ref errmsg);
+            }
             if (iomgrTerminalInfoDeleteFromDBsub(ref errmsg))
             {
                 nodeDataLoadCommon();
@@ -190,55 +166,25 @@ namespace CydeRio.PageView
             }
             ServerPageReDraw();
         }
-        #endregion
 
-        #region アラームメール設定DB更新
         /// <summary>
-        /// カメラのアラームメール設定をデータベースに更新する
+        /// IO管理装置（登録済みの場合）をアラーム通知先にしているカメラがあるか
         /// </summary>
-        /// <param name="camInfoId">カメラ情報ID</param>
-        /// <param name="mailAddr">送付先メールアドレス</param>
-        /// <param name="tmpPath">メールテンプレートへのパス</param>
-        /// <param name="imgSend">画像送付</param>
-        /// <param name="emsg">エラーメッセージ格納文字列</param>
-        /// <returns>true 正常終了
-        ///         false 異常終了
-        /// </returns>
-        private bool cameraAlarmMailUpdateToDB(long camInfoId, string mailAddr, string tmpPath, string imgSend, ref string emsg)
+        private bool iomgrAlarmNotifyCameraExist(int iomgrTSeq)
         {
-            bool ret = false;
-            NpgsqlConnection conn = null;
-
-            DataRow[] rows = cameraInfoTable.Select("CamInfoId=" + camInfoId.ToString());
-            DataRow dr = rows[0];
-
-            try
+            if (iomgrTSeq <= 0)
             {
-                // サーバに接続する
-                if (DbConnect.Instance.ConnectPostgre(this.strBrIpAddress, "BRK", ref conn) == true)
+                return false;
+            }
+            foreach (DataRow dr in cameraInfoTable.Rows)
+            {
+                string[] terms = ((dr["AlarmTerms"] as string) ?? string.Empty).Split(',');
+                if (Array.IndexOf(terms, iomgrTSeq.ToString()) >= 0)
                 {
-                    ret = DbCameraInfo.Instance.cameraInfoUpdate(conn, camInfoId, (string)dr["Guid"], (string)dr["Mac"], (string)dr["CamIpa"], (string)dr["CamPort"],
-                                                                 (string)dr["CamUser"], (string)dr["CamPass"], (string)dr["AlarmTerms"], strMailEnable,
-                                                                 mailAddr, imgSend, tmpPath, (string)dr["Ssl"], ref emsg);
-                }
-                else
-                {
-                    emsg = "Database Connect Error!";
+                    return true;
                 }
             }
-            catch (Exception exp)
-            {
-                emsg = exp.Message;
-            }
-            finally
-            {
-                if (conn != null)
-                {
-                    DbConnect.Instance.ClosePostgre(conn);
-                }
-            }
-
-            return ret;
+            return false;
         }
         #endregion
     }
