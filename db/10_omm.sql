@@ -91,6 +91,7 @@ CREATE TABLE tmp_receive_info (id bigserial PRIMARY KEY);
 -- Its processing history (005: emptied by the initialize).
 CREATE TABLE tmp_receive_info_process_history (id bigserial PRIMARY KEY);
 
+-- server/system is the product tier (1: the minimal product), the same as BRK's on one machine.
 INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_datetime, update_user, update_datetime) VALUES
     (1, 'img_save_path', 'camera', '/var/lib/asf900/img/thumbnail', 'system', now(), 'system', now()),
     (1, 'img_save_path', 'alarm_history', '/var/lib/asf900/img/alarmHistory', 'system', now(), 'system', now()),
@@ -103,7 +104,7 @@ INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_da
     (1, 'server', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'server', 'mac_address', '', 'system', now(), 'system', now()),
     (1, 'server', 'id', '1', 'system', now(), 'system', now()),
-    (1, 'server', 'system', '0', 'system', now(), 'system', now()),
+    (1, 'server', 'system', '1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'brokermanager_ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'port', '80', 'system', now(), 'system', now()),

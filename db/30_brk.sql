@@ -1,5 +1,6 @@
--- BRK: the broker's tables that the parts read, write or empty, and the parameter rows read at start.
--- Here the broker is also its own face match server (node 1), on this machine.
+-- BRK: the broker's tables that the parts read, write or empty, the parameter rows read at start, and
+-- what an installed broker holds. Here the broker is also its own face match server (node 1), on this
+-- machine: its MAC address is written by .ci/setup, as the installer stores it.
 \connect "BRK"
 SET ROLE "BRK_USER";
 -- Parameters (001, 004, 005).
@@ -169,15 +170,33 @@ CREATE TABLE mail_server_info (
 -- Alarm matching requests (005: emptied by the initialize).
 CREATE TABLE rt_alarm_matching_info (rt_alarm_matching_info_id bigint PRIMARY KEY);
 
+-- The nodes: face match node 1 first, so that its id (1) is the server/id that OMM holds; then the
+-- broker (node_type 0), whose id (2) is BRK's server/id. Ports and numbers as the windows write them.
+INSERT INTO alive_monitoring_info (ip_address, port, node_type, node_no, node_br_no, server_state, unavailable_flg,
+    last_communication_datetime, create_user, create_datetime, update_user, update_datetime) VALUES
+    ('127.0.0.1', '80', 1, 1, 0, 0, 0, now(), 'system', now(), 'system', now()),
+    ('127.0.0.1', '80', 0, 1, 0, 0, 0, now(), 'system', now(), 'system', now());
+
+-- server/system is the product tier (1: the minimal product), the same as OMM's on one machine.
 INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_datetime, update_user, update_datetime) VALUES
     (1, 'server', 'version', 'v3.0', 'system', now(), 'system', now()),
     (1, 'server', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'server', 'mac_address', '', 'system', now(), 'system', now()),
-    (1, 'server', 'id', '1', 'system', now(), 'system', now()),
+    (1, 'server', 'id', '2', 'system', now(), 'system', now()),
+    (1, 'server', 'system', '1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'brokermanager_ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'port', '80', 'system', now(), 'system', now()),
     (1, 'broker_1', 'mac_address', '', 'system', now(), 'system', now()),
+    (1, 'broker_1', 'img_save_path_uri', 'http://127.0.0.1/img', 'system', now(), 'system', now()),
+    (1, 'broker_1', 'img_save_path_alarm', '/var/lib/asf900/img/alarm', 'system', now(), 'system', now()),
+    (1, 'img_save_path', 'URI', 'http://127.0.0.1/img', 'system', now(), 'system', now()),
+    (1, 'img_save_path', 'alarm', '/var/lib/asf900/img/alarm', 'system', now(), 'system', now()),
+    (1, 'img_save_path', 'alarm_history', '/var/lib/asf900/img/alarmHistory', 'system', now(), 'system', now()),
+    (1, 'img_save_path', 'camera', '/var/lib/asf900/img/thumbnail', 'system', now(), 'system', now()),
+    (1, 'img_save_path', 'temp', '/var/lib/asf900/img/temp', 'system', now(), 'system', now()),
+    (1, 'basic_Message', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
+    (1, 'rt_alarm', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'node', 'no', '1', 'system', now(), 'system', now()),
     (1, 'srh01_save_flag', 'srh01_save_flag', '0', 'system', now(), 'system', now()),
     (1, 'request', 'encrypt_key', '', 'system', now(), 'system', now());
