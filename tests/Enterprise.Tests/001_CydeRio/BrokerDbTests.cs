@@ -136,5 +136,22 @@ namespace Enterprise.Tests.CydeRio
                 Scalar("DELETE FROM iounit_info WHERE ip_address = @p", ip);
             }
         }
+
+        [Fact]
+        public void BrokerImagePathsTakeTheSettingsPageFolder()
+        {
+            // The settings page's step on the broker (master): the five image-path rows, seen in the transaction.
+            using (NpgsqlConnection conn = Open())
+            using (NpgsqlTransaction tran = conn.BeginTransaction())
+            {
+                Assert.True(DbParameterInfo.Instance.faceSavePathBrkUpdate(conn, "/srv/img"));
+                NpgsqlCommand cmd = new NpgsqlCommand("SELECT string_agg(key1 || '/' || key2 || '=' || value, ' ' ORDER BY key1, key2) " +
+                    "FROM parameter_info WHERE value LIKE '/srv/img/%'", conn);
+                Assert.Equal("broker_1/img_save_path_alarm=/srv/img/alarm img_save_path/alarm=/srv/img/alarm " +
+                    "img_save_path/alarm_history=/srv/img/alarmHistory img_save_path/camera=/srv/img/thumbnail " +
+                    "img_save_path/temp=/srv/img/temp", (string)cmd.ExecuteScalar());
+                tran.Rollback();
+            }
+        }
     }
 }
