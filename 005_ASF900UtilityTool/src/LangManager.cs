@@ -5,6 +5,7 @@ using System.Text;
 
 using Microsoft.VisualBasic.FileIO;
 
+using Ionic.Zip;
 
 namespace ASF900UtilityTool
 {

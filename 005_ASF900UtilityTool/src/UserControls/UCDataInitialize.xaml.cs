@@ -7,6 +7,7 @@ using System.ComponentModel;
 using ASF900UtilityTool.Utility;
 using ASF900UtilityTool.Utility.DataBaseUnit;
 
+using Ionic.Zip;
 using ASF900UtilityTool.Common;
 using CydeRio.Utilities.SystemUnit;
 
