@@ -10,13 +10,15 @@ namespace ASF900UtilityTool.Common
     /// 顔検索インデックス(MDDB)の初期化
     /// mddb_info（MM、種別 MDDB_KIND）のMDDBフォルダを初期状態のファイルで置き換え、
     /// 読込位置(to_data_id_mem)を 0 に戻す
+    /// 手順は次の名前から推定したもの：SRC_FILE_PATH（UCDataInitialize、初期状態のファイル）、
+    /// ConfigFilePathGetV3（DbMddbInfo、コンフィグファイルとMDDBパス）、UpdateTopmemID（DbMddbInfo、読込位置）
     /// </summary>
     class MddbIndex
     {
         private static MddbIndex instance;
 
-        // 初期状態のMDDBファイル
-        private const string MDDB_INIT_PATH = "C:/ASF900/mddb/msm/00_face_init";
+        // 初期状態のMDDBファイル（UCDataInitialize の SRC_FILE_PATH）
+        private const string SRC_FILE_PATH = "C:/ASF900/mddb/msm/00_face_init";
         private const string TOPMEM_INIT_ID = "0";
 
         public static MddbIndex Instance
@@ -47,9 +49,9 @@ namespace ASF900UtilityTool.Common
                 return -1;
             }
 
-            if (!Directory.Exists(MDDB_INIT_PATH))
+            if (!Directory.Exists(SRC_FILE_PATH))
             {
-                errMessage = "Failed: MDDB initial files nothing(" + MDDB_INIT_PATH + ")";
+                errMessage = "Failed: MDDB initial files nothing(" + SRC_FILE_PATH + ")";
                 logWrite(" -MDDB Index Initialize failed: " + errMessage);
                 return -1;
             }
@@ -61,7 +63,12 @@ namespace ASF900UtilityTool.Common
                 logWrite(" -MDDB Index Initialize failed: " + errMessage);
                 return -1;
             }
-            FileAccess.Instance.dirCopy(MDDB_INIT_PATH, mddbPath);
+            if (!FileAccess.Instance.dirCopy(SRC_FILE_PATH, mddbPath))
+            {
+                errMessage = "Failed: MDDB copy(" + SRC_FILE_PATH + " -> " + mddbPath + ")";
+                logWrite(" -MDDB Index Initialize failed: " + errMessage);
+                return -1;
+            }
 
             DbMddbInfo.Instance.UpdateTopmemID(configFile, TOPMEM_INIT_ID);
 

@@ -21,8 +21,10 @@ namespace ASF900UtilityTool.Utility
             }
         }
 
-        public void dirCopy(string sourcePath, string destinationPath)
+        /// <returns>true:OK</returns>
+        public bool dirCopy(string sourcePath, string destinationPath)
         {
+            bool iRet = true;
             DirectoryInfo sour = new DirectoryInfo(sourcePath);
             DirectoryInfo dest = new DirectoryInfo(destinationPath);
 
@@ -46,15 +48,21 @@ namespace ASF900UtilityTool.Utility
                 {
                     // Each subfolder copy catches its own exceptions. A failure deep in the tree
                     // is logged there, and copying carries on with the remaining items at this
-                    // level.
-                    dirCopy(dirInfo.FullName, dest.FullName + @"\" + dirInfo.Name);
+                    // level; the whole copy then reports false.
+                    if (!dirCopy(dirInfo.FullName, dest.FullName + @"\" + dirInfo.Name))
+                    {
+                        iRet = false;
+                    }
                 }
             }
             catch (Exception excp)
             {
+                iRet = false;
                 string msg = " -- Copy failed(" + sourcePath + " -> " + destinationPath + "): ";
                 logWrite(msg + excp.Message);
             }
+
+            return iRet;
         }
 
         /// <returns>0:OK</returns>

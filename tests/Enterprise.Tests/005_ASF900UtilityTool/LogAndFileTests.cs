@@ -10,7 +10,7 @@ using Xunit;
 namespace Enterprise.Tests.ASF900UtilityTool
 {
     /// <summary>
-    /// Log page query and texts, best-shot table, CSV export and the backup zip.
+    /// Log page query and texts, best-shot table, CSV export, the backup zip and the face index copy.
     /// </summary>
     public class LogAndFileTests : IDisposable
     {
@@ -122,6 +122,25 @@ namespace Enterprise.Tests.ASF900UtilityTool
             Assert.True(CompressZip.Instance.UnCompressFromZipFile(evil, outDir, ref first, ref err));
             Assert.Equal(string.Empty, first);
             Assert.False(File.Exists(Path.Combine(dir, "outside.sql")));
+        }
+
+        [Fact]
+        public void IndexCopyFailsWhereTheFolderCannotBeMade()
+        {
+            // The face index reset (MddbIndex) reports NG when this copy of the initial files fails.
+            // FileAccess is also compiled into 001, hence reached through 005's assembly.
+            Type type = typeof(CompressZip).Assembly.GetType("ASF900UtilityTool.Utility.FileAccess");
+            object files = type.GetProperty("Instance").GetValue(null);
+            Func<string, string, object> dirCopy = (from, to) => type.GetMethod("dirCopy").Invoke(files, new object[] { from, to });
+            string init = Path.Combine(dir, "00_face_init");
+            Directory.CreateDirectory(init);
+            File.WriteAllText(Path.Combine(init, "face.idx"), "0");
+            File.WriteAllText(Path.Combine(dir, "file"), "x");
+            Assert.Equal(false, dirCopy(init, Path.Combine(dir, "file", "mddb")));
+            // Into a folder that is there: under Mono a DirectoryInfo does not see the folder that it has
+            // just made, so the copy into a new one fails at its attributes here.
+            Directory.CreateDirectory(Path.Combine(dir, "mddb"));
+            Assert.Equal(true, dirCopy(init, Path.Combine(dir, "mddb")));
         }
 
         [Fact]
