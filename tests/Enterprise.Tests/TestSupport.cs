@@ -70,6 +70,33 @@ namespace Enterprise.Tests
             return p;
         }
 
+        /// <summary>
+        /// Lays the output's language files (pattern) where a LangManager made in "run" looks for them,
+        /// "&lt;working folder&gt;./Language/" (Windows drops the dot; here it names the folder "run." beside
+        /// "run"), and makes it there.
+        /// </summary>
+        public T InLanguageFolder<T>(string pattern, Func<T> make)
+        {
+            string langDir = Combine("run.", "Language");
+            Directory.CreateDirectory(Combine("run"));
+            Directory.CreateDirectory(langDir);
+            foreach (string f in Directory.GetFiles(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language"), pattern))
+            {
+                File.Copy(f, System.IO.Path.Combine(langDir, System.IO.Path.GetFileName(f)));
+            }
+
+            string oldDir = Directory.GetCurrentDirectory();
+            try
+            {
+                Directory.SetCurrentDirectory(Combine("run"));
+                return make();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(oldDir);
+            }
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(Path, true); } catch (IOException) { }
