@@ -170,6 +170,25 @@ namespace Enterprise.Tests.WellaNor
         }
 
         [Fact]
+        public void JapaneseTexts_ReplaceEveryBuiltInText()
+        {
+            // LANGAGE=JP reads the shipped Japanese.ini (UTF-8 with a byte order mark, whatever the code page),
+            // laid in the conf folder beside the runner's copy of WellaNor.exe.
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "conf", "Japanese.ini"),
+                Path.Combine(ConfDir, "Japanese.ini"), true);
+            LangCtl.Langage = LangCtl.LANG_JP;
+            Assert.True(LangCtl.ReadIniFile());
+            Assert.Equal("終了", LangCtl.GetText("mnu0002"));
+            Assert.Equal("サーバーがPCの再起動を要求しています（理由 {0}）。PCを再起動してください。", LangCtl.GetText("msg2004DUNK"));
+            Dictionary<string, string> texts = (Dictionary<string, string>)typeof(LangCtl)
+                .GetField("_dicLangage", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (KeyValuePair<string, string> text in texts)
+            {
+                Assert.Matches("[\u3040-\u30ff\u4e00-\u9fff]|^OK$|^yyyy/MM/dd HH:mm:ss$", text.Value);
+            }
+        }
+
+        [Fact]
         public void LogFolders_OlderThanKeepDays_AreDeleted()
         {
             string logDir = Path.Combine(Path.GetTempPath(), "wellanor-log-" + Guid.NewGuid().ToString("N"));
