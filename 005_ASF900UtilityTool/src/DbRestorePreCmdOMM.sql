@@ -1,8 +1,8 @@
 -- Run before the restore of a face match (OMM) backup: the restore's batch loads this file with
 -- `psql -U postgres OMM`, then the backup's plain dump (pg_dump -U postgres, UCSettingData's Save).
 -- The dump creates, fills and keys every table of OMM except the two that the backup leaves out
--- (-T tmp_receive_info -T tmp_receive_info_process_history, DbBackUpOption.txt's default): drop those tables,
--- with their sequences, so that the dump loads into an empty schema.
+-- (-T tmp_receive_info -T tmp_receive_info_process_history, the options used where no DbBackUpOption.txt is read):
+-- drop the tables that it creates, with their sequences, so that it loads into an empty schema.
 DROP TABLE IF EXISTS
     parameter_info,
     license_info,
