@@ -1939,8 +1939,8 @@ namespace CydeRio.PageView
 
             string waitTime = Properties.Settings.Default.PROCESS_WAIT_TIME;
             string[] c = waitTime.Split(',');
-            // Same five-part PROCESS_WAIT_TIME format. A parse error here is not caught and ends
-            // the worker thread.
+            // Same five-part PROCESS_WAIT_TIME format. A parse error here is caught in
+            // StartProcExe, which then ends the start run.
             TimeSpan cntWaitTime = new TimeSpan(Convert.ToInt32(c[0]), Convert.ToInt32(c[1]), Convert.ToInt32(c[2]), Convert.ToInt32(c[3]), Convert.ToInt32(c[4]));
 
             maxwait = cntWaitTime.Ticks;
@@ -2027,6 +2027,8 @@ namespace CydeRio.PageView
                 }
             }
 
+            try
+            {
             for (; cntStart <= iSl; cntStart++)
             {
                 iDoProcess = wSeqB[cntStart - 1];
@@ -2037,7 +2039,8 @@ namespace CydeRio.PageView
                     bwRc = false;
 
                     // Sequence values are 1-based process numbers, while strProcName is 0-based. A
-                    // value above 10 from the file would index outside the array.
+                    // value above 10 from the file would index outside the array; the catch below
+                    // then ends the run.
                     string tgproc = strProcName[iDoProcess - 1];
                     if (tgproc == Properties.Settings.Default.EXT01_TASK)
                     {
@@ -2169,6 +2172,11 @@ namespace CydeRio.PageView
                     this.Dispatcher.Invoke(new messageDelegate(procStatusSet));
 
                 }
+            }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("StartProcExe: " + e.Message);
             }
             // This always runs, including after a break, so the modal wait dialog on the UI thread
             // is always released.
@@ -2322,6 +2330,8 @@ namespace CydeRio.PageView
                 }
             }
 
+            try
+            {
             for (; cntStart <= iSl; cntStart++)
             {
                 iDoProcess = wSeqB[cntStart - 1];
@@ -2406,6 +2416,11 @@ namespace CydeRio.PageView
                         break;
                     }
                 }
+            }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("StopProcExe: " + e.Message);
             }
 
             // The final wait also runs after a break or timeout above, so the dialog closes only
