@@ -214,7 +214,7 @@ namespace CydeRio.SubWindows
         /// </summary>
         private void templateFileSave()
         {
-            // A failed write is swallowed. The "Saved." text then stays hidden, which is the only
+            // A failed write is swallowed. The "Saved." text is then hidden, which is the only
             // sign of failure.
             try
             {
@@ -225,12 +225,13 @@ namespace CydeRio.SubWindows
                 _sw.Flush();
                 _sw.Close();
                 _sw.Dispose();
-                // Once shown, the "Saved." text stays visible for the life of the window, even
+                // Once shown, the "Saved." text stays visible until a later save fails, even
                 // after later edits.
                 txtTemplateSaveReg.Visibility = Visibility.Visible;
             }
             catch(Exception)
             {
+                txtTemplateSaveReg.Visibility = Visibility.Hidden;
             }
         }
 
