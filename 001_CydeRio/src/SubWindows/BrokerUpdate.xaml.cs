@@ -448,6 +448,7 @@ namespace CydeRio.SubWindows
             // This is reset before the loop. serverConfigurationUpdate sets it when the master
             // update fails, which stops processing of the remaining face nodes.
             unConnectMaster = false;
+            bool allOk = true;
 
             // Only face nodes with NodeTypeBrno 0, the primary NIC rows, are updated. The extra
             // NIC rows were already handled in IpAddressSetting.
@@ -478,14 +479,17 @@ namespace CydeRio.SubWindows
                 if (mFlag)
                     thrddoing += LangManager.Instance.GetMessage(20010106) + ", ";
                 thrddoing += LangManager.Instance.GetMessage(20010107) + " " + LangManager.Instance.GetMessage(10020014);
-                // Only the result of the last face node is kept here. Earlier failures survive
-                // only as rows in errtbl, which the check below inspects.
+                // Each face node result is kept here, and any failure is remembered in allOk.
+                // Failures are also recorded as rows in errtbl.
                 fret = serverConfigurationUpdateSub(brkAid, updateFmIp, updateFmMac, updateBrkIp, updateBrkMac,
                                          faceAid, faceIp, faceMac, faceNo, mFlag, intUpdateMode, thrddoing);
+                if (!fret)
+                    allOk = false;
                 if (unConnectMaster)
                     return fret;
             }
-            // An error table with no entries counts as success, whatever the last node returned.
+            fret = allOk;
+            // An error table with no entries counts as success, whatever the nodes returned.
             if (!DtNodeErrorTable.Instance.nodeErrorCheck(errtbl))
                 fret = true;
 
