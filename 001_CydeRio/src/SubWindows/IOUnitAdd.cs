@@ -1401,6 +1401,9 @@ namespace CydeRio.SubWindows
         {
             bool ret = false;
 
+            // 変更モードでは保存済みのユニット情報を再取得してから比較する
+            if (OPE_MODE_EDIT == _opeMode) GetIoUnitInfo();
+
             // ＩＰ・ＰＯＲＴ番を一時退避用変数格纳
             string tmpHost = _iounitIpa;
             int tmpPort = _iounitPort;
