@@ -456,8 +456,8 @@ namespace CydeRio.SubWindows
             btnAddSub();
         }
         /// <summary>
-        /// Validates the form and saves it. Returns false only when validation here fails; the
-        /// result of the database call is not used for the return value.
+        /// Validates the form and saves it. Returns false when validation here or the save
+        /// fails.
         /// </summary>
         private Boolean btnAddSub()
         {
@@ -544,14 +544,19 @@ namespace CydeRio.SubWindows
             // keeps the values shown.
             if (intTerminalMode != TERM_MODE_EDIT)
             {
-                terminalSetToDB();
+                if (!terminalSetToDB())
+                {
+                    return false;
+                }
                 TerminalDispInit();
             }else
             {
-                terminalUpdateToDB();
+                if (!terminalUpdateToDB())
+                {
+                    return false;
+                }
             }
-            // Set even though the save methods report their own errors, so the caller always
-            // treats the configuration as changed.
+            // Set only after a save, so the caller treats the configuration as changed.
             _status = 0;//強制的にサーバー再起動にさせるため
             return true;
         }
@@ -568,8 +573,8 @@ namespace CydeRio.SubWindows
         //------------------------------------------------------------------------------
         private void btnAddClose_Click(object sender, RoutedEventArgs e)
         {
-            // Closes only when validation passed. The database result is shown in its own message
-            // box.
+            // Closes only when validation and the save passed. The database result is shown in
+            // its own message box.
             if(btnAddSub())
             {
                 Close();
