@@ -71,7 +71,7 @@ namespace CydeRio.SubWindows
                 {
                     using (System.Security.Principal.WindowsIdentity newId = new System.Security.Principal.WindowsIdentity(safeTokenHandle.DangerousGetHandle()))
                     {
-                        _windowsLogonStatus = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
+                        _windowsLogonStatus = newId.Name;
                     }
                 }
 
