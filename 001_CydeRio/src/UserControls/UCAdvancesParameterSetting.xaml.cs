@@ -109,6 +109,11 @@ namespace CydeRio.UserControls
         private string txtKey = "";
 
         private bool uregFunc = true;
+
+        /// <summary>
+        /// httpdコンフィグ書込み結果
+        /// </summary>
+        private bool sslConfResult = false;
         #endregion
 
         #region コンストラクタ
@@ -557,12 +562,12 @@ namespace CydeRio.UserControls
             if (ssl)
             {
                 // SSL通信有効
-                HtttpdConfSslOn();
+                sslConfResult = HtttpdConfSslOn();
             }
             else
             {
                 // SSL通信無効
-                HtttpdConfSslOff();
+                sslConfResult = HtttpdConfSslOff();
             }
             // The file is re-read so that the radio buttons, the port and sslMode follow what was
             // actually written.
@@ -639,12 +644,14 @@ namespace CydeRio.UserControls
             {
                 //他の通信変更処理
                 SslConfSet(true);
+                if (!sslConfResult) return;
                 SslRdbSet(true);
             }
             else
             {
                 //他の通信変更処理
                 SslConfSet(false);
+                if (!sslConfResult) return;
                 SslRdbSet(false);
             }
 
