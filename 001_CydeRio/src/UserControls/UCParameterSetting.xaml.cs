@@ -893,7 +893,7 @@ namespace CydeRio.UserControls
                 {
                     string addDirName = Path.GetFileName(addPath);
                     // Path.GetFileName of a drive root is "", which ends the walk at the drive.
-                    if (addDirName == "")
+                    if (string.IsNullOrEmpty(addDirName))
                     { 
                         break; 
                     }
@@ -976,11 +976,11 @@ namespace CydeRio.UserControls
             if (items == null)
                 return;
 
-            // Only the first dropped item is used. It is not checked with selectFolder_Check, and
-            // the FMNode path is not refreshed.
+            // Only the first dropped item is used. It is not checked with selectFolder_Check.
             string strTarget = (string)items[0];
 
             txtImagePath.Text           = strTarget;
+            txtMatchingFmDataPath.Text  = Path.GetDirectoryName(strTarget + MATCHING_FM_PATH + DUMMY_FILE);
             txtMatchingDataPath.Text    = Path.GetDirectoryName(strTarget + MATCHING_PATH + DUMMY_FILE);
             txtAlarmDataPath.Text       = Path.GetDirectoryName(strTarget + ALARM_PATH + DUMMY_FILE);
             txtFaceDataPath.Text        = Path.GetDirectoryName(strTarget + THUMB_PATH + DUMMY_FILE);
@@ -1051,10 +1051,10 @@ namespace CydeRio.UserControls
             long val = 0;
             if (txtRetentionDays.Text.Length > 0)
             {
-                // ToInt64 throws on any non-digit text such as a minus sign, a letter or a pasted
-                // string, and this handler does not catch it. Only the out-of-range branch below
-                // is guarded.
-                val = System.Convert.ToInt64(txtRetentionDays.Text);
+                // Text that does not parse as a number, such as a letter or a pasted string, is
+                // treated as invalid and handled by the branch below.
+                if (!long.TryParse(txtRetentionDays.Text, out val))
+                    valid = false;
                 if (1 > val || 366 < val)
                 {
                     valid = false;
@@ -1098,7 +1098,8 @@ namespace CydeRio.UserControls
                 long val = 0;
                 if (txtRetentionCount.Text.Length > 0)
                 {
-                    val = System.Convert.ToInt64(txtRetentionCount.Text);
+                    if (!long.TryParse(txtRetentionCount.Text, out val))
+                        valid = false;
                     if (MainWindow.faceMinimalSystem == "1")
                     {
                         // On a minimal system the upper bound is read from settings on every
@@ -1201,7 +1202,8 @@ namespace CydeRio.UserControls
             long val = 0;
             if (txtAlarmRetentionDays.Text.Length > 0)
             {
-                val = System.Convert.ToInt64(txtAlarmRetentionDays.Text);
+                if (!long.TryParse(txtAlarmRetentionDays.Text, out val))
+                    valid = false;
                 if (1 > val || 366 < val)
                 {
                     valid = false;
@@ -1288,7 +1290,8 @@ namespace CydeRio.UserControls
             long val = 0;
             if (txtStatisticalRetentionDays.Text.Length > 0)
             {
-                val = System.Convert.ToInt64(txtStatisticalRetentionDays.Text);
+                if (!long.TryParse(txtStatisticalRetentionDays.Text, out val))
+                    valid = false;
                 if (1 > val || 366 < val)
                 {
                     valid = false;
