@@ -99,7 +99,7 @@ namespace CydeRio.Utilities
                         retStr = tmp.Trim('"');
                         break;
                     }
-                } while (!string.IsNullOrEmpty(line));
+                } while (null != line);
             }
             return retStr;
         }

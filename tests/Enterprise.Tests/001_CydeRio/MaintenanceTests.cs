@@ -30,5 +30,26 @@ namespace Enterprise.Tests.CydeRio
             }
             Assert.Equal(names, listed);
         }
+
+        [Fact]
+        public void AlarmMailSwitchIsReadAfterABlankLine()
+        {
+            using (TempDir work = new TempDir())
+            {
+                File.WriteAllText(work.Combine("faceProcname.txt"), "ProcIndCtrl=\"0\"\r\n\r\nAlarmMail=\"1\"\r\n");
+                string oldDir = Directory.GetCurrentDirectory();
+                Directory.SetCurrentDirectory(work.Path);
+                try
+                {
+                    global::CydeRio.Utilities.HiddenSettingsManager._AlarmMail = null;
+                    Assert.True(global::CydeRio.Utilities.HiddenSettingsManager.AlarmMail);
+                }
+                finally
+                {
+                    global::CydeRio.Utilities.HiddenSettingsManager._AlarmMail = null;
+                    Directory.SetCurrentDirectory(oldDir);
+                }
+            }
+        }
     }
 }
