@@ -1376,11 +1376,16 @@ namespace CydeRio.Utilities.ProtocolUnit
             }
             catch (WebException wex)
             {
-                // Exceptions are only written to the console and strErrCode keeps the caller's
-                // value, so only a non-OK response is reported back.
+                // An HTTP error puts the numeric code into strErrCode as text, and a missing
+                // response puts the generic message.
                 if (wex.Response != null)
                 {
                     Console.Write((int)((HttpWebResponse)wex.Response).StatusCode);
+                    strErrCode = Convert.ToString((int)((HttpWebResponse)wex.Response).StatusCode);
+                }
+                else
+                {
+                    strErrCode = LangManager.Instance.GetMessage(20023014L);
                 }
             }
         }
