@@ -40,7 +40,7 @@ namespace CydeRio.Utilities.SystemUnit
                     {
                         Console.WriteLine("Reply from {0}:bytes={1} time={2}ms TTL={3}",
                             reply.Address, reply.Buffer.Length,
-                            reply.RoundtripTime, reply.Options.Ttl);
+                            reply.RoundtripTime, reply.Options != null ? reply.Options.Ttl.ToString() : "");
                         ping_chk = true;
                     }
                     break;
