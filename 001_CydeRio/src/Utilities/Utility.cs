@@ -415,9 +415,10 @@ namespace CydeRio.Utilities
             }
 
             bool bhaniki = true;
-            long po = Convert.ToInt64(port);
+            long po;
+            bool parsed = long.TryParse(port, out po);
             // Port 0 is accepted; "65536" fails with the range dialog.
-            if (0 > po || 65535 < po)
+            if (!parsed || 0 > po || 65535 < po)
             {
                 bhaniki = false;
             }
@@ -467,7 +468,7 @@ namespace CydeRio.Utilities
                 // Characters that are not hex digits, such as '-' or ':', are dropped and letters
                 // are upper-cased. "00-1a-2B-3c-4D-5e" becomes "001A2B3C4D5E" and passes, while an
                 // all-zero result is rejected.
-                string buf = charCheck16(mac);
+                string buf = charCheck16(mac) ?? string.Empty;
                 if (12 == buf.Length && buf != "000000000000")
                 {
                     blnRet = true;
