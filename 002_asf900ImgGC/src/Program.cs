@@ -169,7 +169,7 @@ namespace asf900ImgGC
                         {
                             StreamWriter cWriter_in = new StreamWriter(img_file, true);
                             Console.WriteLine(d.FullName);
-                            cWriter_in.WriteLine("rd /S /Q " + d.FullName);
+                            cWriter_in.WriteLine("rd /S /Q " + (d.FullName.IndexOfAny(" &()^,;=".ToCharArray()) < 0 ? d.FullName : "\"" + d.FullName + "\""));
                             cWriter_in.Flush();
                             cWriter_in.Close();
                         }
@@ -184,7 +184,8 @@ namespace asf900ImgGC
                     int id = Int32.Parse(checkd);
                     try
                     {
-                        StreamWriter cWriter_in = new StreamWriter(img_file, true);
+                        using (StreamWriter cWriter_in = new StreamWriter(img_file, true))
+                        {
                         foreach (DirectoryInfo d in dirs1)
                         {
                             cnt++;
@@ -203,12 +204,13 @@ namespace asf900ImgGC
                                 if ((Int32.TryParse(dt, out tmpd)) && (id > tmpd))
                                 {
                                     Console.WriteLine(d.FullName);
-                                    cWriter_in.WriteLine("rd /S /Q " + d.FullName);
+                                    cWriter_in.WriteLine("rd /S /Q " + (d.FullName.IndexOfAny(" &()^,;=".ToCharArray()) < 0 ? d.FullName : "\"" + d.FullName + "\""));
                                     cWriter_in.Flush();
                                 }
                             }
                         }
                         cWriter_in.Close();
+                        }
                     }
                     catch (Exception ex)
                     {

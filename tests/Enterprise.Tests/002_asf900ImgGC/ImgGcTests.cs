@@ -60,6 +60,30 @@ namespace Enterprise.Tests.asf900ImgGC
         }
 
         [Fact]
+        public void FolderWithASpaceIsQuotedInTheBatchFile()
+        {
+            TestDb.Scalar("OMM", "OMM_USER", ommPassword, PATH_SET_SQL, new NpgsqlParameter("value", work.Combine("my images")), new NpgsqlParameter("key2", "camera"));
+            string old = hourFolder("my images", new DateTime(2020, 1, 2, 3, 0, 0));
+
+            main("-30");
+
+            Assert.Equal(new[] { "rd /S /Q \"" + old + "\"" }, File.ReadAllLines("img_filegc.bat"));
+        }
+
+        [Fact]
+        public void HourFolderTooShortForTheDateLeavesTheBatchFileClosed()
+        {
+            // "3" instead of "03": reading the date throws in that day folder.
+            string old = hourFolder("thumbnail", new DateTime(2020, 1, 2, 3, 0, 0));
+            Directory.CreateDirectory(work.Combine("thumbnail", "0001", "0001", "0001", "2020", "01", "03", "3"));
+
+            main("-30");
+
+            File.AppendAllText("img_filegc.bat", string.Empty);
+            Assert.Equal(new[] { "rd /S /Q " + old }, File.ReadAllLines("img_filegc.bat"));
+        }
+
+        [Fact]
         public void AlarmHistoryModeTakesTheRetentionFromTheBatchConfigPlusTheMargin()
         {
             // 30 days plus the margin of 1: a folder 31 days and 2 hours old goes, 29 days stays.
