@@ -37,10 +37,10 @@ namespace ASF900VersionUp.PageView
 
         public int driverStatus = SELECT_NON;
         /// <summary>
-        /// Starts true, so a valid GPU selection alone shows Next until the code text is first
-        /// edited.
+        /// Starts false, so a valid GPU selection alone does not show Next until a code is
+        /// confirmed with OK.
         /// </summary>
-        private bool clickOK = true;
+        private bool clickOK = false;
         private int selectOK = SELECT_NON;
 
         public UCPasswordEntry()
