@@ -267,7 +267,7 @@ namespace ASF900VersionUp.Utilities.SystemUnit
 
                                     if (flg_productMin == false)
                                     {
-                                        getInfo.ProductStatus = MINIMAL_PRODUCT;
+                                        getInfo.ProductStatus = NOT_PRODUCT;
                                     }
                                     
                                 }
