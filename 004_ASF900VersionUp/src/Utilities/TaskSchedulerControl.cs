@@ -487,6 +487,7 @@ namespace ASF900VersionUp.Utilities
             catch (Exception ex)
             {
                 emsg += "[NG] " + ex.Message;
+                notFoundTaskCount++;
             }
             finally
             {

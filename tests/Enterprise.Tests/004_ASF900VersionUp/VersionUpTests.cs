@@ -9,6 +9,7 @@ using InstallMode = VersionUp::ASF900VersionUp.Utilities.SystemUnit.InstallMode;
 using InstallStart = VersionUp::ASF900VersionUp.Utilities.SystemUnit.InstallStart;
 using LicenseKeyManage = VersionUp::CydeRio.Utilities.KMSUnit.LicenseKeyManage;
 using ServiceControl = VersionUp::CydeRio.Utilities.SystemUnit.ServiceControl;
+using TaskSchedulerControl = VersionUp::ASF900VersionUp.Utilities.TaskSchedulerControl;
 
 namespace Enterprise.Tests.ASF900VersionUp
 {
@@ -87,6 +88,15 @@ namespace Enterprise.Tests.ASF900VersionUp
             Assert.Equal(-1, ServiceControl.Instance.ServiceStartCheck("ASF950_NoSuchService"));
             Assert.False(ServiceControl.Instance.ServiceStart("ASF950_NoSuchService"));
             Assert.False(ServiceControl.Instance.ServiceStop("ASF950_NoSuchService"));
+        }
+
+        [Fact]
+        public void TaskRegistCheck_SchedulerThatCannotBeReached_DoesNotReportTheTasksRegistered()
+        {
+            // Under Mono the task scheduler (COM) cannot be created, so nothing is checked.
+            string emsg = string.Empty;
+            Assert.False(TaskSchedulerControl.TaskRegistCheck(new string[] { "ASF950_NoSuchTask" }, 0, ref emsg));
+            Assert.StartsWith("[NG] ", emsg);
         }
 
         [Fact]
