@@ -10,7 +10,7 @@ namespace ASF900VersionUp.Utilities
     #region["OMM 通知先情報 クラス"]
     /// <summary>
     /// One row read from the OMM notification_destination_information table, plus the hardware
-    /// address resolved for its host. _mac is empty when the lookup returned all zeros.
+    /// address resolved for its host. _mac is empty when the lookup threw or returned all zeros.
     /// </summary>
     internal class OMM_NotificationDestinationInfo
     {
@@ -467,8 +467,9 @@ namespace ASF900VersionUp.Utilities
 
                 // SQL発行（OMM通知先情報を取得）
                 cmd = new NpgsqlCommand(ommNotDestInfoSql, ommConn);
-                // The earlier reader is not disposed before this command runs on the same
+                // The earlier reader is closed before this command runs on the same
                 // connection.
+                dr.Close();
                 dr = cmd.ExecuteReader();
 
                 // OMM通知先情報取得
@@ -478,9 +479,8 @@ namespace ASF900VersionUp.Utilities
                     OMM_NotificationDestinationInfo ommNotificationDestinationInfo = new OMM_NotificationDestinationInfo();
                     ommNotificationDestinationInfo._host = dr.GetString(0);
                     ommNotificationDestinationInfo._port = dr.GetString(1);
-                    // A recipient whose address lookup throws is skipped with continue. It is
-                    // never added to the list, never written to the broker, and is lost when the
-                    // table is dropped.
+                    // A recipient whose address lookup throws is kept with an empty address, so
+                    // it goes through the host-matching path.
                     try
                     {
                         byte[] mac = MacGet.Instance.getMacAddress(ommNotificationDestinationInfo._host);
@@ -504,7 +504,7 @@ namespace ASF900VersionUp.Utilities
                     catch (Exception)
                     {
                         // ホストに接続できない
-                        continue;
+                        ommNotificationDestinationInfo._mac = "";
                     }
                     ommNotificationDestinationInfoList.Add(ommNotificationDestinationInfo);
                 }
@@ -558,6 +558,7 @@ namespace ASF900VersionUp.Utilities
                     if (!dr.IsDBNull(1)) brkTerminalInfoHash_Mac.Add(dr.GetString(1), dr.GetInt32(0).ToString());
                     if (!dr.IsDBNull(2)) brkTerminalInfoHash_Host.Add(dr.GetString(2), dr.GetInt32(0).ToString());
                 }
+                dr.Close();
 
                 foreach (OMM_NotificationDestinationInfo ommNotificationDestinationInfo in ommNotificationDestinationInfoList)
                 {
