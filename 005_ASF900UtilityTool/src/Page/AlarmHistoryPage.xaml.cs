@@ -154,7 +154,7 @@ namespace ASF900UtilityTool.Page
   private void NextButton_Click(object sender, RoutedEventArgs e)
   {
    this.skipButton(false);
-   if (this.endPtr <= this.totalPtr) {
+   if (this.totalPtr > 0 && this.endPtr <= this.totalPtr) {
     // The first entry of the next page is the previous page's exclusive end. viewPointerGet then
     // recalculates endPtr from that start. On the last page endPtr is totalPtr + 1, so the
     // condition stops any further paging.
@@ -654,7 +654,11 @@ namespace ASF900UtilityTool.Page
                                                            );
 
    // CheckInputData Failure
-   if (sqlGetRtAlarmHistory == null) return result;
+   if (sqlGetRtAlarmHistory == null)
+   {
+    conn.Close();
+    return result;
+   }
 
    string sqlGetRtAlarmMatchingInfo = "SELECT * FROM rt_alarm_matching_info";
 
@@ -754,6 +758,7 @@ namespace ASF900UtilityTool.Page
                                "Import",
                                 MessageBoxButtons.OK,
                                 MessageBoxIcon.Exclamation);
+      conn.Close();
       return result;
      }
     }
