@@ -246,6 +246,7 @@ namespace ASF900UtilityTool.Page
 
             if (!rtn)
             {
+                conn.Close();
                 return rtn;
             }
 
@@ -376,6 +377,7 @@ namespace ASF900UtilityTool.Page
                 }
             }
 
+            conn.Close();
             return rtn;
 
         }
