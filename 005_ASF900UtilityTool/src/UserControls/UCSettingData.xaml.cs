@@ -129,7 +129,7 @@ namespace ASF900UtilityTool.UserControls
 		private void cbxEnable()
 		{
 			CbOmmDb.IsEnabled     = true;
-			CbBrkDb.IsEnabled  = true;
+			CbBrkDb.IsEnabled  = masterServerCheck();
 		}
 
 		/// <summary>
@@ -314,6 +314,11 @@ namespace ASF900UtilityTool.UserControls
 			{
 				postgreBackup(ASF900UtilityTool.UserControls.UCSettingData.BRK_DBNAME, dirPath);
 			}
+
+			if ((CbOmmDb.IsChecked != true) && (CbBrkDb.IsChecked != true))
+			{
+				controlEnable();
+			}
 		}
 
 		/// <summary>
@@ -422,6 +427,11 @@ namespace ASF900UtilityTool.UserControls
 			if (CbBrkDb.IsChecked == true)
 			{
 				postgreRestore(ASF900UtilityTool.UserControls.UCSettingData.BRK_DBNAME, brkFilePath);
+			}
+
+			if ((CbOmmDb.IsChecked != true) && (CbBrkDb.IsChecked != true))
+			{
+				controlEnable();
 			}
 		}
 
