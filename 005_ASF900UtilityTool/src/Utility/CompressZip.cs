@@ -82,12 +82,12 @@ namespace ASF900UtilityTool.Utility
                         {
                             continue;
                         }
-                        string cpath = extpath + "/" + e.FileName;
+                        string cpath = string.IsNullOrEmpty(extpath) ? e.FileName : extpath + "/" + e.FileName;
                         // A file already on disk is kept as is, but it can still be reported as
                         // firstSqlPath.
                         if (!FileAccess.Instance.fileExist(cpath))
                         {
-                            e.Extract(extpath);
+                            e.Extract(string.IsNullOrEmpty(extpath) ? "." : extpath);
                         }
                         // The first accepted entry in archive order wins, whether or not it was
                         // extracted.
