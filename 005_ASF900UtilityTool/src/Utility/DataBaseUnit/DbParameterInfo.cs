@@ -78,6 +78,10 @@ namespace ASF900UtilityTool.Utility.DataBaseUnit
             {
                 System.Console.WriteLine(e.Message);
             }
+            finally
+            {
+                if (reader != null) { reader.Close(); }
+            }
             return b_ret;
         }
         /// <summary>
