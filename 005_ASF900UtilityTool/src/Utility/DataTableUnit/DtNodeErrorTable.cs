@@ -25,7 +25,7 @@ namespace ASF900UtilityTool.Utility.DataTableUnit
         #endregion
         public void nodeErrorTableRegist(DataTable dTable)
         {
-            dTable = new DataTable();
+            dTable.Reset();
             dTable.Columns.Add("AliveID", typeof(long));
 
             nodeErrorTableInit(dTable);
