@@ -114,7 +114,7 @@ namespace ASF900UtilityTool.Utility
             try
             {
                 NpgsqlCommand cmd = new NpgsqlCommand(strSql, conn);
-                NpgsqlDataReader dr = cmd.ExecuteReader();
+                using (NpgsqlDataReader dr = cmd.ExecuteReader())
                 // If several rows match, the last row's values remain. With no row, the refs are
                 // untouched and false is returned.
                 while (dr.Read())
