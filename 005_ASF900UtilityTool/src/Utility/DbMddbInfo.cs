@@ -107,6 +107,10 @@ namespace ASF900UtilityTool.Utility
                 {
                     logWrite(" -Update 'Top Memory ID' failed: " + e.Message);
                 }
+                finally
+                {
+                    DbConnect.Instance.ClosePostgre(conn);
+                }
             }
         }
         private void logWrite(string msg)
