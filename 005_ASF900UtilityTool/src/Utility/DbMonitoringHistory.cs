@@ -193,14 +193,18 @@ namespace ASF900UtilityTool.Utility
             sql += "create_user, create_datetime, update_user, update_datetime)  ";
 
             sql = sql + "VALUES(" + hisno.ToString() + ", " + idiv.ToString() + ", " + aid.ToString() + ", ";
-            sql = sql + ":svcname, '" + stsdate + "', " + remarks + ", '" + ntflag.ToString() + "', ";
-            sql = sql + "'system', '" + stsdate + "', ";
-            sql = sql + "'system', '" + stsdate + "') ";
+            sql = sql + ":svcname, :stsdate, :remarks, '" + ntflag.ToString() + "', ";
+            sql = sql + "'system', :stsdate, ";
+            sql = sql + "'system', :stsdate) ";
             sql += ";";
 
             NpgsqlCommand nc = new NpgsqlCommand(sql, conn);
             nc.Parameters.Add(new NpgsqlParameter("svcname", DbType.String));
             nc.Parameters["svcname"].Value = svcname ?? string.Empty;
+            nc.Parameters.Add(new NpgsqlParameter("stsdate", NpgsqlTypes.NpgsqlDbType.Unknown));
+            nc.Parameters["stsdate"].Value = stsdate ?? string.Empty;
+            nc.Parameters.Add(new NpgsqlParameter("remarks", DbType.String));
+            nc.Parameters["remarks"].Value = remarks ?? string.Empty;
 
             try
             {
