@@ -130,6 +130,10 @@ namespace ASF900UtilityTool.Utility
             {
                 Console.WriteLine(e.Message);
             }
+            finally
+            {
+                if (dr != null) dr.Close();
+            }
 
             return (rc);
         }
@@ -310,6 +314,10 @@ namespace ASF900UtilityTool.Utility
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+            }
+            finally
+            {
+                if (dr != null) dr.Close();
             }
 
             return (rc);
