@@ -141,6 +141,7 @@ namespace ASF900UtilityTool.Utility
             row[DF_RECOVER_RESULT] = DF_RESULT_NOT;
             row[DF_TOPDATA_ID] = 0;
             row[DF_LASTDATA_ID] = 0;
+            row[DF_TMEMDATA_ID] = 0;
             string strMsg = "-- CheckResultTable-- idx[" + idxname + "] config[" + configname + "]";
             LogWrite.Instance.LogWriteData(strMsg);
 
