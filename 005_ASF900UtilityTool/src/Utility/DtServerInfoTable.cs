@@ -548,6 +548,7 @@ namespace ASF900UtilityTool.Utility
                             dt.Rows.Add(newdr);
                         }
                     }
+                    DbConnect.Instance.ClosePostgre(conn);
                 }
             }
             return ret;
@@ -599,6 +600,7 @@ namespace ASF900UtilityTool.Utility
                             newdr[SV_MAC_ADDRESS] = macAdr;
                             dt.Rows.Add(newdr);
                         }
+                        DbConnect.Instance.ClosePostgre(conn);
                     }
                 }
             }
