@@ -233,7 +233,7 @@ namespace WellaNor
                 _stsCheckTimer.Stop();
                 _stsCheckTimer.Interval = _stsCheckInterval;
 
-                RequestStatusCheck();
+                lock (_dicServerList) { RequestStatusCheck(); }
                 RequestTimerRestart();
             }
         }
@@ -528,7 +528,7 @@ namespace WellaNor
                 case CtrlQueItem.CONT_CODE.DB_UPDATE:
                     // IntParam1 equal to 1 requests a full rebuild. Any other value merges the
                     // file into the existing list.
-                    UpdateControlData((qitem.IntParam1 == 1 ? true : false));
+                    lock (_dicServerList) { UpdateControlData((qitem.IntParam1 == 1 ? true : false)); }
                     break;
 
                 case CtrlQueItem.CONT_CODE.TIMER_RESTART:
