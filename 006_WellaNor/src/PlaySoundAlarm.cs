@@ -252,11 +252,12 @@ namespace WellaNor
             // アラームのループ音キャンセラーを作成
             CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
             CancellationToken cancelToken = cancelTokenSource.Token;
+            Task task = null;
 
             try
             {
                 // 警報障害のループ音処理を開始する
-                Task task = Task.Run(() =>
+                task = Task.Run(() =>
                 {
                     this.LoopSound(this._alarmSoundFilePath, this._alarmSoundCount, cancelToken);
                 }, cancelToken);
@@ -288,6 +289,12 @@ namespace WellaNor
             }
             finally
             {
+                if (task != null)
+                {
+                    // 管理辞書から削除
+                    CancellationTokenSource removedSrc;
+                    this._dicTasks.TryRemove(task, out removedSrc);
+                }
                 // finallyブロックでCancellationTokenSourceを破棄
                 cancelTokenSource?.Dispose();
             }
@@ -321,7 +328,13 @@ namespace WellaNor
             if (lstTask.Count > 0)
             {
                 // 先行が残っていればそれが完了するのを待つ
-                await Task.WhenAll(lstTask.ToArray());
+                try
+                {
+                    await Task.WhenAll(lstTask.ToArray());
+                }
+                catch (OperationCanceledException)
+                {
+                }
             }
         }
 
