@@ -185,7 +185,7 @@ namespace FaceMdDelete
                 if (si >= 0)
                 {
                     // 末尾部分
-                    int ei = s.IndexOf(end);
+                    int ei = s.IndexOf(end, si);
                     if (ei < 0)
                     {
                         ei = s.Length;

@@ -51,9 +51,11 @@ namespace Enterprise.Tests.FaceMdDelete
                 "face_md_data_related_info_y",
                 "DROP TABLE face_md_data_related_info_z OR 1=1;",
                 "DROP TABLE users;",
+                "DROP TABLE users; DROP TABLE face_md_data_related_info_w;",
                 "" };
 
-            Assert.Equal(new List<string> { "face_md_data_related_info_x", "face_md_data_related_info_y" }, getDropTable.Invoke(dbu, new object[] { lines }));
+            Assert.Equal(new List<string> { "face_md_data_related_info_x", "face_md_data_related_info_y", "face_md_data_related_info_w" },
+                getDropTable.Invoke(dbu, new object[] { lines }));
         }
 
         private static List<string> tables()
