@@ -396,6 +396,7 @@ namespace ASF900UtilityTool.Page
                 logWrite(strRet);
                 DtNodeTable.Instance.nodeTableAdd(id, nodeNo, ipa);
             }
+            conn.Close();
             waitDispOffByThread();
         }
 
@@ -501,6 +502,7 @@ namespace ASF900UtilityTool.Page
                     // from the Redis keys.
                     DtCamRcvTable.Instance.CamRcvTableIpaSet(strFmIp, cameraId.ToString(), ipa);
                 }
+                conn.Close();
             }
 
             waitDispOffByThread();
