@@ -116,7 +116,7 @@ namespace CydeRio.PageView
     /// </summary>
     public static class DefineDB
     {
-        public enum TermbalInfoColumns
+        public enum TerminalInfoColumns
         {
             TerminalMac = 0,
             TerminalComment = 1,

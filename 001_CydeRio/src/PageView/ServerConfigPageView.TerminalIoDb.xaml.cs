@@ -41,7 +41,7 @@ namespace CydeRio.PageView
 			// when a full reload is wanted. Returns false with emsg set on a connect error or an
 			// exception. When terminalInfoGet itself fails, emsg holds whatever that call wrote.
 			bool ret = false;
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 			string server_ip = this.strBrIpAddress;
 			// The count restarts at zero on every load, even though rows are appended to
@@ -51,7 +51,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					NpgsqlDataReader dataReader = null;
 					if (DbTerminalInfo.Instance.terminalInfoGet(conn, ref dataReader, ref emsg) == true)
@@ -59,38 +59,38 @@ namespace CydeRio.PageView
 						//DataReaderから値を取り出す
 						while (dataReader.Read())
 						{
-							int terminalSeq = dataReader.GetInt32((int)DefineDB.TermbalInfoColumns.TerminalSeq);
+							int terminalSeq = dataReader.GetInt32((int)DefineDB.TerminalInfoColumns.TerminalSeq);
 							string terminalMac = string.Empty;
-							if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalMac))
+							if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalMac))
 							{
-								terminalMac = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalMac);
+								terminalMac = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalMac);
 							}
 							string terminalComment = string.Empty;
-							if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalComment))
+							if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalComment))
 							{
-								terminalComment = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalComment);
+								terminalComment = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalComment);
 							}
 							string terminalIpAddr = string.Empty;
-							if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalIpAddr))
+							if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalIpAddr))
 							{
-								terminalIpAddr = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalIpAddr);
+								terminalIpAddr = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalIpAddr);
 							}
 							string terminalPort = string.Empty;
-							if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalPort))
+							if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalPort))
 							{
-								terminalPort = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalPort);
+								terminalPort = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalPort);
 							}
 							string terminalDevision = string.Empty;
-							if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalDevision))
+							if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalDevision))
 							{
-								terminalDevision = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalDevision);
+								terminalDevision = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalDevision);
 							}
 
 							//Typeを変換する
 							string strType = string.Empty;
-                            if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalType))
+                            if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalType))
                             {
-							    int intType = dataReader.GetInt32((int)DefineDB.TermbalInfoColumns.TerminalType);
+							    int intType = dataReader.GetInt32((int)DefineDB.TerminalInfoColumns.TerminalType);
                                 // The stored type is mapped by termTypeAdjust, then zero-padded to
                                 // nine digits. A value it does not map, such as 3, passes through
                                 // and becomes "000000003". A NULL type leaves Type as an empty
@@ -108,39 +108,39 @@ namespace CydeRio.PageView
                             Int16 EnhancementAlerm = 0;
 							string AlarmPortNo = string.Empty;
                             Int16 AlarmSslNo = 0;
-                            EnhancementAlerm = dataReader.GetInt16((int)DefineDB.TermbalInfoColumns.EnhancementAlerm);
+                            EnhancementAlerm = dataReader.GetInt16((int)DefineDB.TerminalInfoColumns.EnhancementAlerm);
                             // Credentials, key number and alarm port/SSL are read only for
                             // enhanced-alarm terminals (value 1). For any other value they stay
                             // empty or zero, whatever the columns hold.
                             if (EnhancementAlerm == 1)
                             {
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalUser))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalUser))
 								{
-									terminalUser = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalUser);
+									terminalUser = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalUser);
 								}
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalPasswd))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalPasswd))
 								{
-									terminalPasswd = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalPasswd);
+									terminalPasswd = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalPasswd);
 								}
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.KeyNo))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.KeyNo))
 								{
-									KeyNo = dataReader.GetString((int)DefineDB.TermbalInfoColumns.KeyNo);
+									KeyNo = dataReader.GetString((int)DefineDB.TerminalInfoColumns.KeyNo);
 								}
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalUserCrypt))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalUserCrypt))
 								{
-									terminalUserCrypt = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalUserCrypt);
+									terminalUserCrypt = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalUserCrypt);
 								}
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalPasswdCrypt))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalPasswdCrypt))
 								{
-									terminalPasswdCrypt = dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalPasswdCrypt);
+									terminalPasswdCrypt = dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalPasswdCrypt);
 								}
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.AlarmPortNo))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.AlarmPortNo))
 								{
-									AlarmPortNo = dataReader.GetString((int)DefineDB.TermbalInfoColumns.AlarmPortNo);
+									AlarmPortNo = dataReader.GetString((int)DefineDB.TerminalInfoColumns.AlarmPortNo);
 								}
-								if (!dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.AlarmSslNo))
+								if (!dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.AlarmSslNo))
 								{
-									AlarmSslNo = dataReader.GetInt16((int)DefineDB.TermbalInfoColumns.AlarmSslNo);
+									AlarmSslNo = dataReader.GetInt16((int)DefineDB.TerminalInfoColumns.AlarmSslNo);
 								}
                             }
 
@@ -246,7 +246,7 @@ namespace CydeRio.PageView
 		{
 			bool ret = false;
 
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 			string server_ip = this.strBrIpAddress;
 			// The terminal type is looked up from the client type and MAC before connecting, and
@@ -256,7 +256,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					if (DbTerminalInfo.Instance.terminalInfoDelete(conn, type, mac, ref emsg) == true)
 					{
@@ -286,7 +286,7 @@ namespace CydeRio.PageView
         {
             bool ret = false;
 
-            string strInitialСatalog = "BRK";
+            string strInitialCatalog = "BRK";
             NpgsqlConnection conn = null;
             string server_ip = this.strBrIpAddress;
             // As with the MAC variant, the type comes from the client type and IP, and the row is
@@ -296,7 +296,7 @@ namespace CydeRio.PageView
             try
             {
                 // サーバに接続する
-                if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+                if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
                 {
                     if (DbTerminalInfo.Instance.terminalInfoDeleteByIp(conn, type, ip, ref emsg) == true)
                     {
@@ -399,7 +399,7 @@ namespace CydeRio.PageView
 			// units and the I/O actions. The return value reflects the last stage that set it. A
 			// failure in an earlier stage can still end in true if a later stage succeeds.
 			bool ret = false;
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 			string server_ip = this.strBrIpAddress;
 
@@ -413,7 +413,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					/************************************
 					 ** TerminalInfoからIOManager情報を取得
@@ -426,13 +426,13 @@ namespace CydeRio.PageView
 							//DataReaderから値を取り出す
 							while (dataReader.Read())
 							{
-								int terminalSeq = dataReader.GetInt32((int)DefineDB.TermbalInfoColumns.TerminalSeq);
-								string terminalMac = dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalMac) ? string.Empty : dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalMac);
-								string terminalComment = dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalComment) ? string.Empty : dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalComment);
-								string terminalIpAddr = dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalIpAddr) ? string.Empty : dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalIpAddr);
-								string terminalPort = dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalPort) ? string.Empty : dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalPort);
-								string terminalDevision = dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalDevision) ? string.Empty : dataReader.GetString((int)DefineDB.TermbalInfoColumns.TerminalDevision);
-								int intType = dataReader.IsDBNull((int)DefineDB.TermbalInfoColumns.TerminalType) ? 0 : dataReader.GetInt32((int)DefineDB.TermbalInfoColumns.TerminalType);
+								int terminalSeq = dataReader.GetInt32((int)DefineDB.TerminalInfoColumns.TerminalSeq);
+								string terminalMac = dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalMac) ? string.Empty : dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalMac);
+								string terminalComment = dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalComment) ? string.Empty : dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalComment);
+								string terminalIpAddr = dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalIpAddr) ? string.Empty : dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalIpAddr);
+								string terminalPort = dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalPort) ? string.Empty : dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalPort);
+								string terminalDevision = dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalDevision) ? string.Empty : dataReader.GetString((int)DefineDB.TerminalInfoColumns.TerminalDevision);
+								int intType = dataReader.IsDBNull((int)DefineDB.TerminalInfoColumns.TerminalType) ? 0 : dataReader.GetInt32((int)DefineDB.TerminalInfoColumns.TerminalType);
 								string strType = termTypeAdjust(intType).ToString("D9");
 
 								// If several IOManager rows come back, the last row read wins.
@@ -664,7 +664,7 @@ namespace CydeRio.PageView
 			// chosen row.
 			bool ret = false;
 
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 
 			string server_ip = this.strBrIpAddress;
@@ -674,7 +674,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					if (DbTerminalInfo.Instance.terminalInfoDeleteByType(conn, terminalType, ref emsg) == true)
 					{
@@ -776,7 +776,7 @@ namespace CydeRio.PageView
 			// link row exists. Returns true if at least one camera was updated and linked. It
 			// stays false when every camera already had the entry.
 			bool ret = false;
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 
 			string server_ip = this.strBrIpAddress;
@@ -784,7 +784,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					// 画面に表示されたasf350_cameraInfoの情報から更新
 					var rows = cameraInfoTable.AsEnumerable().Where(x => x.Field<string>("AlarmTerms") != "0");
@@ -976,7 +976,7 @@ namespace CydeRio.PageView
 			// comma-separated list if present. It then runs the same link check as the add path.
 			// Returns true if at least one camera was updated and linked.
 			bool ret = false;
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 
 			string server_ip = this.strBrIpAddress;
@@ -984,7 +984,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					// 画面に表示されたasf350_cameraInfoの情報から更新
 					var rows = cameraInfoTable.AsEnumerable().Where(x => x.Field<string>("AlarmTerms") != "0");
@@ -1154,7 +1154,7 @@ namespace CydeRio.PageView
 			// transaction visible here.
 			bool ret = false;
 
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 
 			string server_ip = this.strBrIpAddress;
@@ -1162,7 +1162,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					// IOUnit情報削除
 					if (DbIOUnitInfo.Instance.iounitInfoDeleteByIoUnitId(conn, iounitId, ref emsg) == true)
@@ -1268,7 +1268,7 @@ namespace CydeRio.PageView
 			// converted to a string.
 			bool ret = false;
 
-			string strInitialСatalog = "BRK";
+			string strInitialCatalog = "BRK";
 			NpgsqlConnection conn = null;
 
 			string server_ip = this.strBrIpAddress;
@@ -1276,7 +1276,7 @@ namespace CydeRio.PageView
 			try
 			{
 				// サーバに接続する
-				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialСatalog, ref conn) == true)
+				if (DbConnect.Instance.ConnectPostgre(server_ip, strInitialCatalog, ref conn) == true)
 				{
 					// カメラ情報削除
 					if (DbIOUnitAction.Instance.iounitActionDeleteByCamId(conn, camInfoId, ref emsg) == true)
@@ -1389,7 +1389,7 @@ namespace CydeRio.PageView
 			// Numbering starts at 1 for the first camera row. It is a short, so it matches the
 			// MappingItemCamSetting constructor.
 			short Num = 0;
-			string scandiskip = "";
+			string camIpa = "";
 			string mac = "";
 			string guid = "";
 
@@ -1401,11 +1401,11 @@ namespace CydeRio.PageView
 				Num++;
 				// These casts throw on a DBNull in CamIpa, Mac or Guid. Rows are expected to hold
 				// strings in all three.
-				scandiskip = (string)RecordData["CamIpa"];
+				camIpa = (string)RecordData["CamIpa"];
 				mac = (string)RecordData["Mac"];
 				guid = (string)RecordData["Guid"];
 
-				MappingItemCamSetting newCameraList = new MappingItemCamSetting(Num, scandiskip, mac, guid);
+				MappingItemCamSetting newCameraList = new MappingItemCamSetting(Num, camIpa, mac, guid);
 				camera_mapping.Add(newCameraList);
             }
 

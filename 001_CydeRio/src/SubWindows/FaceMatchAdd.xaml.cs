@@ -675,11 +675,11 @@ namespace CydeRio.SubWindows
             string emsg = (string)parameters[(int)PARAM_INDEX.EMSG];
 
             // 顔照合システム設定登録
-            bool tmpRtesBool = serverConfigurationSet(brkIp, brkMac, fmIp, fmMac, bFlag, ref emsg);
+            bool result = serverConfigurationSet(brkIp, brkMac, fmIp, fmMac, bFlag, ref emsg);
             parameters[(int)PARAM_INDEX.EMSG] = emsg;
 
             //実行結果取得
-            this.threadStatus = tmpRtesBool;
+            this.threadStatus = result;
 
             // メッセージ終了
             this.waitDispOffByThread();
@@ -825,11 +825,11 @@ namespace CydeRio.SubWindows
             string emsg = (string)parameters[(int)UPDATE_PARAM_INDEX.EMSG];
 
             // 顔照合システム設定登録
-            bool tmpRtesBool = serverConfigurationUpdate(brkIp, brkMac, fmIp, fmMac, updateIp, updateMac, ref emsg);
+            bool result = serverConfigurationUpdate(brkIp, brkMac, fmIp, fmMac, updateIp, updateMac, ref emsg);
             parameters[(int)UPDATE_PARAM_INDEX.EMSG] = emsg;
 
             //実行結果取得
-            this.threadStatus = tmpRtesBool;
+            this.threadStatus = result;
 
             // メッセージ終了
             this.waitDispOffByThread();

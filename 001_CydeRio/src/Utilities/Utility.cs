@@ -93,7 +93,7 @@ namespace CydeRio.Utilities
             string[] arry = ipa.Split('.');
 
             short oki = 0;
-            bool bhaniki = true;
+            bool inRange = true;
 
             foreach (string _f in arry)
             {
@@ -113,7 +113,7 @@ namespace CydeRio.Utilities
                             {
                                 if (ina < 0 || ina > 255)
                                 {
-                                    bhaniki = false;
+                                    inRange = false;
                                     break;
                                 }
                             }
@@ -121,27 +121,27 @@ namespace CydeRio.Utilities
                             {
                                 if (ina <= 0 || ina >= 255)
                                 {
-                                    bhaniki = false;
+                                    inRange = false;
                                     break;
                                 }
                             }
                         }
                         else
                         {
-                            bhaniki = false;
+                            inRange = false;
                             break;
                         }
                     }
                     catch
                     {
-                        bhaniki = false;
+                        inRange = false;
                         break;
                     }
                 
             }
 
             // Exactly four parts are required; "10.0.0" leaves oki at 3 and fails.
-            if (oki == 4 & bhaniki)
+            if (oki == 4 & inRange)
             {
                 blnRet = true;
             }
@@ -216,7 +216,7 @@ namespace CydeRio.Utilities
             string[] arry = ipa.Split('.');
 
             short oki = 0;
-            bool bhaniki = true;
+            bool inRange = true;
 
             foreach (string _f in arry)
             {
@@ -234,7 +234,7 @@ namespace CydeRio.Utilities
                                 }
                                 else
                                 {
-                                    bhaniki = false;
+                                    inRange = false;
                                     break;
                                 }
                             }
@@ -245,7 +245,7 @@ namespace CydeRio.Utilities
                             {
                                 if (ina < 0 || ina > 255)
                                 {
-                                    bhaniki = false;
+                                    inRange = false;
                                     break;
                                 }
                             }
@@ -253,20 +253,20 @@ namespace CydeRio.Utilities
                             {
                                 if (ina <= 0 || ina >= 255)
                                 {
-                                    bhaniki = false;
+                                    inRange = false;
                                     break;
                                 }
                             }
                         }
                         else
                         {
-                            bhaniki = false;
+                            inRange = false;
                             break;
                         }
                     }
                     catch
                     {
-                        bhaniki = false;
+                        inRange = false;
                         break;
                     }
 
@@ -274,7 +274,7 @@ namespace CydeRio.Utilities
 
             // Fewer than four parts still passes here, unlike in ipV4AddressCheck. More than four
             // parts were already rejected inside the loop.
-            if (oki <= 4 & bhaniki)
+            if (oki <= 4 & inRange)
             {
                 blnRet = true;
             }
@@ -414,21 +414,21 @@ namespace CydeRio.Utilities
                 return false;
             }
 
-            bool bhaniki = true;
+            bool inRange = true;
             long po;
             bool parsed = long.TryParse(port, out po);
             // Port 0 is accepted; "65536" fails with the range dialog.
             if (!parsed || 0 > po || 65535 < po)
             {
-                bhaniki = false;
+                inRange = false;
             }
 
-            if (!bhaniki)
+            if (!inRange)
             {
                 if (bmsg) MessageBox.Show(LangManager.Instance.GetMessage(10022007), LangManager.Instance.GetMessage(10011003), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
 
-            return bhaniki;
+            return inRange;
         }
 
         /// <summary>
@@ -447,9 +447,9 @@ namespace CydeRio.Utilities
         /// </summary>
         /// <param name="mac">チェック対象アドレス</param>
         /// <param name="split">デリミタ文字（なしの場合は空文字をセットする）</param>
-        /// <param name="emsg">TRUE:メッセージ表示, FALSE:メッセージ非表示</param>
+        /// <param name="bmsg">TRUE:メッセージ表示, FALSE:メッセージ非表示</param>
         /// <returns>TRUE:正常、FALSE:異常</returns>
-        public bool macAddressCheck(string mac, string split, bool emsg)
+        public bool macAddressCheck(string mac, string split, bool bmsg)
         {
             bool blnRet = false;
 
@@ -457,7 +457,7 @@ namespace CydeRio.Utilities
             if (mac == string.Empty || mac == null)
             {
                 //メッセージ表示
-                if (emsg) System.Windows.MessageBox.Show(LangManager.Instance.GetMessage(10022003), LangManager.Instance.GetMessage(10011003), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                if (bmsg) System.Windows.MessageBox.Show(LangManager.Instance.GetMessage(10022003), LangManager.Instance.GetMessage(10011003), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return blnRet;
 
             }
@@ -505,7 +505,7 @@ namespace CydeRio.Utilities
             //チェックNG
             if (!blnRet)
             {
-                if (emsg) MessageBox.Show(LangManager.Instance.GetMessage(10022004), LangManager.Instance.GetMessage(10011003), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                if (bmsg) MessageBox.Show(LangManager.Instance.GetMessage(10022004), LangManager.Instance.GetMessage(10011003), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
 
             return blnRet;

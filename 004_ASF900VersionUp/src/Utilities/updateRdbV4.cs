@@ -38,7 +38,7 @@ namespace ASF900VersionUp.Utilities
     /// </summary>
     public class updateRdbV4
     {
-        #region ProeerityGet/Set
+        #region PropertyGet/Set
         public string SrvIp
         {
             get
