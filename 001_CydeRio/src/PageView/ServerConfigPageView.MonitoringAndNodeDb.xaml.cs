@@ -200,16 +200,16 @@ namespace CydeRio.PageView
             {
                 // The filter string is built from a long, so it is always a plain numeric
                 // comparison.
-                System.Data.DataRow[] fita2 = this.cameraErrorTable.Select("CamInfoId=" + cid.ToString());
-                if (fita2.Length != 0)
+                System.Data.DataRow[] errRows = this.cameraErrorTable.Select("CamInfoId=" + cid.ToString());
+                if (errRows.Length != 0)
                 {
-                    foreach (DataRow fit2d in fita2)
+                    foreach (DataRow errRow in errRows)
                     {
                         // Rows already marked deleted are skipped, because calling Delete on them
                         // again would throw.
-                        if (fit2d.RowState != DataRowState.Deleted)
+                        if (errRow.RowState != DataRowState.Deleted)
                         {
-                            fit2d.Delete();
+                            errRow.Delete();
                         }
                     }
                     // AcceptChanges removes the deleted rows for good, so later Select calls no
@@ -238,8 +238,8 @@ namespace CydeRio.PageView
         {
             bool result = false;
             //カメラ障害情報確認
-            DataRow[] fita1 = cameraErrorTable.Select("CamInfoId=" + cid.ToString());
-            if (fita1.Length != 0)
+            DataRow[] errRows = cameraErrorTable.Select("CamInfoId=" + cid.ToString());
+            if (errRows.Length != 0)
             {
                 result = true;
             }
@@ -347,14 +347,14 @@ namespace CydeRio.PageView
             bool result = false;
             try
             {
-                System.Data.DataRow[] fita2 = this.terminalErrorTable.Select("Seq=" + seq.ToString());
-                if (fita2.Length != 0)
+                System.Data.DataRow[] errRows = this.terminalErrorTable.Select("Seq=" + seq.ToString());
+                if (errRows.Length != 0)
                 {
-                    foreach (DataRow fit2d in fita2)
+                    foreach (DataRow errRow in errRows)
                     {
-                        if (fit2d.RowState != DataRowState.Deleted)
+                        if (errRow.RowState != DataRowState.Deleted)
                         {
-                            fit2d.Delete();
+                            errRow.Delete();
                         }
                     }
                     terminalErrorTable.AcceptChanges();
@@ -418,8 +418,8 @@ namespace CydeRio.PageView
         {
             bool result = false;
             //端末障害情報確認
-            DataRow[] fita1 = terminalErrorTable.Select("Seq=" + seq.ToString());
-            if (fita1.Length != 0)
+            DataRow[] errRows = terminalErrorTable.Select("Seq=" + seq.ToString());
+            if (errRows.Length != 0)
             {
                 result = true;
             }

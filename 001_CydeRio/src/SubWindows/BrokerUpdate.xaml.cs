@@ -475,14 +475,14 @@ namespace CydeRio.SubWindows
                     mFlag = Utilities.Utility.Instance.ipV4AddressSameCheck(strForceOrgIP, faceIp);
                 }
                 //表示メッセージ
-                string thrddoing = string.Empty;
+                string doingMessage = string.Empty;
                 if (mFlag)
-                    thrddoing += LangManager.Instance.GetMessage(20010106) + ", ";
-                thrddoing += LangManager.Instance.GetMessage(20010107) + " " + LangManager.Instance.GetMessage(10020014);
+                    doingMessage += LangManager.Instance.GetMessage(20010106) + ", ";
+                doingMessage += LangManager.Instance.GetMessage(20010107) + " " + LangManager.Instance.GetMessage(10020014);
                 // Each face node result is kept here, and any failure is remembered in allOk.
                 // Failures are also recorded as rows in errtbl.
                 fret = serverConfigurationUpdateSub(brkAid, updateFmIp, updateFmMac, updateBrkIp, updateBrkMac,
-                                         faceAid, faceIp, faceMac, faceNo, mFlag, intUpdateMode, thrddoing);
+                                         faceAid, faceIp, faceMac, faceNo, mFlag, intUpdateMode, doingMessage);
                 if (!fret)
                     allOk = false;
                 if (unConnectMaster)
@@ -744,9 +744,9 @@ namespace CydeRio.SubWindows
                         emsg = string.Empty;
 
                         pcounter++;
-                        string thrddoing = string.Empty;
-                        thrddoing += LangManager.Instance.GetMessage(20010108 ) + pcounter.ToString() + " " + LangManager.Instance.GetMessage(10020014);
-                        if (this.cameraUpdateSub(cipa, cport, cuser, cpass, ref cmac, ref bbuf, ref s2flag, ref s2id, ref x265flag, ref megasd, ref https, ref emsg, ref errcnt, updateIp, thrddoing))
+                        string doingMessage = string.Empty;
+                        doingMessage += LangManager.Instance.GetMessage(20010108 ) + pcounter.ToString() + " " + LangManager.Instance.GetMessage(10020014);
+                        if (this.cameraUpdateSub(cipa, cport, cuser, cpass, ref cmac, ref bbuf, ref s2flag, ref s2id, ref x265flag, ref megasd, ref https, ref emsg, ref errcnt, updateIp, doingMessage))
                         {
                             bS2Camera = s2flag;
                             strS2Installid = s2id;

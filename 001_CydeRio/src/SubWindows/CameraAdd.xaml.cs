@@ -5091,10 +5091,10 @@ namespace CydeRio.SubWindows
 
             if (LViewTerminalList.IsVisible && LViewTerminalList.SelectedItem != null)
             {
-                MappingItemTerminalInfo2 trm_topo = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
-                if (trm_topo != null)
+                MappingItemTerminalInfo2 selTerm = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
+                if (selTerm != null)
                 {
-                    string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(trm_topo.termType);
+                    string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(selTerm.termType);
                     // Characters 3-5 of the type code are replaced with "000", so any version of
                     // the same type matches. For example "010072001" becomes "010000001" and
                     // matches TERM_VISERVER. The code must be at least 9 characters long.
@@ -5102,11 +5102,11 @@ namespace CydeRio.SubWindows
                     if (termType__ == TERM_VISERVER)
                     {
                         int termPort = 9000;
-                        if (int.TryParse(trm_topo.termPort, out termPort))
+                        if (int.TryParse(selTerm.termPort, out termPort))
                         {
                             // termPort holds the parsed list port, and the call is made only when
                             // the port text parses.
-                            System.Collections.Generic.Dictionary<string, string> ruleList = VIUtility.getRuleList(trm_topo.termIpa, termPort);
+                            System.Collections.Generic.Dictionary<string, string> ruleList = VIUtility.getRuleList(selTerm.termIpa, termPort);
                             if (ruleList != null)
                             {
                                 foreach (System.Collections.Generic.KeyValuePair<string, string> rule in ruleList)
@@ -5137,10 +5137,10 @@ namespace CydeRio.SubWindows
             {
                 if (LViewTerminalList.IsVisible && LViewTerminalList.SelectedItem != null)
                 {
-                    MappingItemTerminalInfo2 trm_topo = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
-                    if (trm_topo != null && trm_topo.selState)
+                    MappingItemTerminalInfo2 selTerm = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
+                    if (selTerm != null && selTerm.selState)
                     {
-                        string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(trm_topo.termType);
+                        string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(selTerm.termType);
                         string termType__ = termTypeItem__.Substring(0, 3) + NOVERSION + termTypeItem__.Substring(6, 3);
                         if (termType__ == TERM_VISERVER)
                         {
@@ -5151,7 +5151,7 @@ namespace CydeRio.SubWindows
 
                             // The stored rule is offered only for the terminal it was saved for,
                             // so other VI terminals start with just the "no selection" entry.
-                            if (trm_topo.termNo == _VIRuleSetting.Terminal)
+                            if (selTerm.termNo == _VIRuleSetting.Terminal)
                             {
                                 vm.VIRules.Add(new IDName(_VIRuleSetting.RuleID, _VIRuleSetting.RuleName));
                                 vm.VIUser = _VIRuleSetting.VIUser;
@@ -5190,14 +5190,14 @@ namespace CydeRio.SubWindows
             {
                 if (LViewTerminalList.IsVisible && LViewTerminalList.SelectedItem != null)
                 {
-                    MappingItemTerminalInfo2 trm_topo = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
-                    if (trm_topo != null)
+                    MappingItemTerminalInfo2 selTerm = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
+                    if (selTerm != null)
                     {
-                        string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(trm_topo.termType);
+                        string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(selTerm.termType);
                         string termType__ = termTypeItem__.Substring(0, 3) + NOVERSION + termTypeItem__.Substring(6, 3);
                         if (termType__ == TERM_VISERVER)
                         {
-                            if (_VIRuleSetting.Terminal == trm_topo.termNo)
+                            if (_VIRuleSetting.Terminal == selTerm.termNo)
                             {
                                 foreach (IDName item in vm.VIRules)
                                 {
@@ -5228,16 +5228,16 @@ namespace CydeRio.SubWindows
             {
                 if (LViewTerminalList.IsVisible && LViewTerminalList.SelectedItem != null)
                 {
-                    MappingItemTerminalInfo2 trm_topo = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
-                    if (trm_topo != null)
+                    MappingItemTerminalInfo2 selTerm = LViewTerminalList.SelectedItem as MappingItemTerminalInfo2;
+                    if (selTerm != null)
                     {
-                        string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(trm_topo.termType);
+                        string termTypeItem__ = DtTerminalInfo.Instance.itemToTerminalType(selTerm.termType);
                         string termType__ = termTypeItem__.Substring(0, 3) + NOVERSION + termTypeItem__.Substring(6, 3);
                         if (termType__ == TERM_VISERVER)
                         {
                             if (vm.VIRuleSelected != null)
                             {
-                                _VIRuleSetting.Terminal = trm_topo.termNo;
+                                _VIRuleSetting.Terminal = selTerm.termNo;
                                 _VIRuleSetting.RuleID = vm.VIRuleSelected.ID;
                                 _VIRuleSetting.RuleName = vm.VIRuleSelected.Name;
                                 _VIRuleSetting.VIUser = vm.VIUser;

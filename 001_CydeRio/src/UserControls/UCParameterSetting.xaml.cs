@@ -72,23 +72,23 @@ namespace CydeRio.UserControls
             // are filled from the fields it sets.
             ConfigFileRead(CONF_FILE_NAME);
             //Broker 接続
-            NpgsqlConnection debrokerconnection = null;
+            NpgsqlConnection brkConnection = null;
             // The master role is decided only by whether the local BRK database accepts a
             // connection. The connection is closed straight away.
-            if (DbConnect.Instance.ConnectPostgre("127.0.0.1", "BRK", ref debrokerconnection, true))
+            if (DbConnect.Instance.ConnectPostgre("127.0.0.1", "BRK", ref brkConnection, true))
             {
                 bMaster = true;
             }
-            if (debrokerconnection != null)
+            if (brkConnection != null)
             {
-                DbConnect.Instance.ClosePostgre(debrokerconnection);
+                DbConnect.Instance.ClosePostgre(brkConnection);
             }
 
             //OMM
-            NpgsqlConnection denpgsqlConnection = null;
+            NpgsqlConnection ommConnection = null;
             // Without OMM nothing can be shown. The method returns, leaving the buttons enabled
             // and the fields blank.
-            if (!DbConnect.Instance.ConnectPostgre("127.0.0.1", "OMM", ref denpgsqlConnection, true))
+            if (!DbConnect.Instance.ConnectPostgre("127.0.0.1", "OMM", ref ommConnection, true))
             {
                 MessageBox.Show(LangManager.Instance.GetMessage(30020001));
                 return;
@@ -96,10 +96,10 @@ namespace CydeRio.UserControls
             try
             {
                 //照合サーバからの情報取得				
-                DbParameterInfo.Instance.brokerIpAddressGet(denpgsqlConnection, ref brokerIp);
-                DbParameterInfo.Instance.faceMatchIpAddressGet(denpgsqlConnection, ref faceMatchingIp);
+                DbParameterInfo.Instance.brokerIpAddressGet(ommConnection, ref brokerIp);
+                DbParameterInfo.Instance.faceMatchIpAddressGet(ommConnection, ref faceMatchingIp);
                 //画面設定（保存関連情報）
-                if (DbParameterInfo.Instance.faceSaveCheck(denpgsqlConnection))
+                if (DbParameterInfo.Instance.faceSaveCheck(ommConnection))
                 {
                     // The retention boxes are filled only when the On radio is changing from
                     // unchecked. A reload while it is already checked keeps whatever text the
@@ -122,7 +122,7 @@ namespace CydeRio.UserControls
 
                 //画面設定（保存画像パス）
                 string deFilePath = "";
-                if (DbParameterInfo.Instance.faceSavePathGet(denpgsqlConnection, out deFilePath))
+                if (DbParameterInfo.Instance.faceSavePathGet(ommConnection, out deFilePath))
                 {
                     // A dummy file name is appended so that dirNameGet returns the folder itself.
                     // For example, "D:/img" + "/tmp.jpg" gives "D:/img".
@@ -149,9 +149,9 @@ namespace CydeRio.UserControls
             }
             finally
             {
-                if (denpgsqlConnection != null)
+                if (ommConnection != null)
                 {
-                    DbConnect.Instance.ClosePostgre(denpgsqlConnection);
+                    DbConnect.Instance.ClosePostgre(ommConnection);
                 }
             }
 
@@ -770,8 +770,8 @@ namespace CydeRio.UserControls
                 return;
             }
             //Broker 接続
-            NpgsqlConnection denpgsqlConnection = null;
-            if (!DbConnect.Instance.ConnectPostgre(brokerIp, "BRK", ref denpgsqlConnection, true))
+            NpgsqlConnection ommConnection = null;
+            if (!DbConnect.Instance.ConnectPostgre(brokerIp, "BRK", ref ommConnection, true))
             {
                 MessageBox.Show(LangManager.Instance.GetMessage(30020001));
                 return;
@@ -784,7 +784,7 @@ namespace CydeRio.UserControls
                 {
                     // The database flag is written before the config file. If the file update
                     // fails afterwards, the flag has already been turned on.
-                    if (!DbParameterInfo.Instance.faceSaveOn(denpgsqlConnection))
+                    if (!DbParameterInfo.Instance.faceSaveOn(ommConnection))
                     {
                         MessageBox.Show(LangManager.Instance.GetMessage(30020003));
                         return;
@@ -801,7 +801,7 @@ namespace CydeRio.UserControls
                 }
                 else
                 {
-                    if (!DbParameterInfo.Instance.faceSaveOff(denpgsqlConnection))
+                    if (!DbParameterInfo.Instance.faceSaveOff(ommConnection))
                     {
                         MessageBox.Show(LangManager.Instance.GetMessage(30020003));
                         return;
@@ -816,9 +816,9 @@ namespace CydeRio.UserControls
             }
             finally
             {
-                if (denpgsqlConnection != null)
+                if (ommConnection != null)
                 {
-                    DbConnect.Instance.ClosePostgre(denpgsqlConnection);
+                    DbConnect.Instance.ClosePostgre(ommConnection);
                 }
             }
         }
@@ -827,8 +827,8 @@ namespace CydeRio.UserControls
         {
             txtImagePathReg.Visibility = Visibility.Hidden;
             //OMM
-            NpgsqlConnection denpgsqlConnection = null;
-            if (!DbConnect.Instance.ConnectPostgre("127.0.0.1", "OMM", ref denpgsqlConnection, true))
+            NpgsqlConnection ommConnection = null;
+            if (!DbConnect.Instance.ConnectPostgre("127.0.0.1", "OMM", ref ommConnection, true))
             {
                 MessageBox.Show(LangManager.Instance.GetMessage(30020001));
                 return;
@@ -839,7 +839,7 @@ namespace CydeRio.UserControls
                 //非登録者画像パスの更新に伴うPArOMの処理
                 string   unregistPath   = "";
                 string   unregistUser = "";
-                if (DbParameterInfo.Instance.unregistPersonPathGet(denpgsqlConnection, ref unregistPath, ref unregistUser))
+                if (DbParameterInfo.Instance.unregistPersonPathGet(ommConnection, ref unregistPath, ref unregistUser))
                 {
                     string filename = FileUtility.Instance.fileNameGet(unregistPath);
                     // The unregistered-person image is copied into the FMNode folder under the new
@@ -854,31 +854,31 @@ namespace CydeRio.UserControls
                     string destFilenameForWindows = destFilename.Replace(@"\", @"/");
                     // The result of this update is not checked, so a failure still lets the path
                     // save go on.
-                    if (DbParameterInfo.Instance.unregistPersonPathUpdate(denpgsqlConnection, destFilenameForWindows, ref unregistUser))
+                    if (DbParameterInfo.Instance.unregistPersonPathUpdate(ommConnection, destFilenameForWindows, ref unregistUser))
                     {
                     }
                 }
                 //画像パスの更新
-                if (!DbParameterInfo.Instance.faceSavePathUpdate(denpgsqlConnection, txtImagePath.Text))
+                if (!DbParameterInfo.Instance.faceSavePathUpdate(ommConnection, txtImagePath.Text))
                 {
                     MessageBox.Show(LangManager.Instance.GetMessage(30020202));
                     // The connection is closed here, but the variable is not set to null, so
                     // finally will call ClosePostgre a second time.
-                    DbConnect.Instance.ClosePostgre(denpgsqlConnection);
+                    DbConnect.Instance.ClosePostgre(ommConnection);
                     return;
                 }
-                DbConnect.Instance.ClosePostgre(denpgsqlConnection);
-                denpgsqlConnection = null;
+                DbConnect.Instance.ClosePostgre(ommConnection);
+                ommConnection = null;
                 // The broker connection is opened even on a non-master, where it is used for
                 // nothing. If it fails, the link step below is skipped.
-                if (!DbConnect.Instance.ConnectPostgre(brokerIp, "BRK", ref denpgsqlConnection, true))
+                if (!DbConnect.Instance.ConnectPostgre(brokerIp, "BRK", ref ommConnection, true))
                 {
                     MessageBox.Show(LangManager.Instance.GetMessage(30020001) + "(BRK)");
                     return;
                 }
                 if (bMaster)
                 {
-                    if (!DbParameterInfo.Instance.faceSavePathBrkUpdate(denpgsqlConnection, txtImagePath.Text))
+                    if (!DbParameterInfo.Instance.faceSavePathBrkUpdate(ommConnection, txtImagePath.Text))
                     {
                         MessageBox.Show(LangManager.Instance.GetMessage(30020202)+"(BRK)");
                     }
@@ -941,9 +941,9 @@ namespace CydeRio.UserControls
             }
             finally
             {
-                if (denpgsqlConnection != null)
+                if (ommConnection != null)
                 {
-                    DbConnect.Instance.ClosePostgre(denpgsqlConnection);
+                    DbConnect.Instance.ClosePostgre(ommConnection);
                 }
             }
         }

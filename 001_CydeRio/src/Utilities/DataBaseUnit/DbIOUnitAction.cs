@@ -92,13 +92,13 @@ namespace CydeRio.Utilities.DataBaseUnit
                                                       ref String emsg)
         {
             // 削除時刻取得
-            System.DateTime jD0 = System.DateTime.Now;
+            System.DateTime now = System.DateTime.Now;
             // Local time is converted to a UTC string and placed inside quotes, so its format must
             // be one PostgreSQL accepts as a timestamp literal.
-            String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+            String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
 
             string strSQL = string.Empty;
-            strSQL = "UPDATE  iounit_action SET delete_flg = 1, update_datetime = '" + jST0 + "'";
+            strSQL = "UPDATE  iounit_action SET delete_flg = 1, update_datetime = '" + utcNow + "'";
             // There is no delete_flg = 0 condition here, so an already deleted row matches again
             // and only its update_datetime moves.
             strSQL += " WHERE iounit_action_id = " + ioactId;
@@ -121,11 +121,11 @@ namespace CydeRio.Utilities.DataBaseUnit
         public Boolean iounitActionDeleteByCamId(NpgsqlConnection conn, String camId, ref String emsg)
         {
             // 削除時刻取得
-            System.DateTime jD0 = System.DateTime.Now;
-            String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+            System.DateTime now = System.DateTime.Now;
+            String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
 
             string strSQL = string.Empty;
-            strSQL = "UPDATE  iounit_action SET delete_flg = 1, update_datetime = '" + jST0 + "'";
+            strSQL = "UPDATE  iounit_action SET delete_flg = 1, update_datetime = '" + utcNow + "'";
             // camId arrives as text and is cast in SQL. A null becomes '', which fails the cast
             // like any non-numeric text, so the method returns false with the database message.
             strSQL += " WHERE camera_info_id = CAST(@camId AS bigint)";
@@ -148,11 +148,11 @@ namespace CydeRio.Utilities.DataBaseUnit
         public Boolean iounitActionDeleteByIoUnitId(NpgsqlConnection conn, String iounitId, ref String emsg)
         {
             // 削除時刻取得
-            System.DateTime jD0 = System.DateTime.Now;
-            String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+            System.DateTime now = System.DateTime.Now;
+            String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
 
             string strSQL = string.Empty;
-            strSQL = "UPDATE  iounit_action SET delete_flg = 1, update_datetime = '" + jST0 + "'";
+            strSQL = "UPDATE  iounit_action SET delete_flg = 1, update_datetime = '" + utcNow + "'";
             // Every action of the unit matches, deleted or not. The same cast rule as for the
             // camera id applies: null or non-numeric text fails.
             strSQL += " WHERE iounit_info_id = CAST(@iounitId AS bigint)";
@@ -218,15 +218,15 @@ namespace CydeRio.Utilities.DataBaseUnit
             try
             {
                 //
-                System.DateTime jD0 = System.DateTime.Now;
-                String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+                System.DateTime now = System.DateTime.Now;
+                String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
                 //
                 string strSQL = string.Empty;
                 strSQL = "INSERT INTO iounit_action";
                 // create_user and update_user are both 'system' and share one timestamp. The
                 // numeric arguments are written in as their decimal text.
                 strSQL = strSQL + " ( delete_flg, create_user, create_datetime, update_user, update_datetime,"
-                        + " camera_info_id, iounit_info_id, bitpos, dwell_time) VALUES ( 0, " + " 'system', '" + jST0 + "', " + " 'system', '" + jST0 + "', "
+                        + " camera_info_id, iounit_info_id, bitpos, dwell_time) VALUES ( 0, " + " 'system', '" + utcNow + "', " + " 'system', '" + utcNow + "', "
                         +     camId + ", " + iounitId + ", " + bit + ", " + dwell + "  );";
                 //
                 NpgsqlCommand ocmd = new NpgsqlCommand(strSQL, conn);
@@ -264,14 +264,14 @@ namespace CydeRio.Utilities.DataBaseUnit
                 // 文字列化
                 string aId = actId.ToString();
                 //
-                System.DateTime jD0 = System.DateTime.Now;
-                String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+                System.DateTime now = System.DateTime.Now;
+                String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
                 //
                 string strSQL = string.Empty;
         	    // Camera, unit, bitpos, dwell and the update stamp are rewritten, while
         	    // create_user and create_datetime are kept.
         	    strSQL = "UPDATE iounit_action SET " + " " + " update_user='system', " 
-                         + " update_datetime='" + jST0 + "', "
+                         + " update_datetime='" + utcNow + "', "
                         + " camera_info_id=" + camId + ", " + " iounit_info_id=" + iounitId + ", "
                         + " bitpos=" + bit + ", " + " dwell_time=" + dwell + " ";
                 // 更新条件を追加

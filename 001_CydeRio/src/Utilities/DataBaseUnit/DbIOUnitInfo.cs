@@ -149,11 +149,11 @@ namespace CydeRio.Utilities.DataBaseUnit
         public Boolean iounitInfoDeleteByIpPort(NpgsqlConnection conn, string ipa, string port, ref String emsg)
         {
             // 削除時刻取得
-            System.DateTime jD0 = System.DateTime.Now;
-            String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+            System.DateTime now = System.DateTime.Now;
+            String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
 
             string strSQL = string.Empty;
-            strSQL = "UPDATE  iounit_info SET delete_flg = 1, update_datetime = '" + jST0 + "' ";
+            strSQL = "UPDATE  iounit_info SET delete_flg = 1, update_datetime = '" + utcNow + "' ";
             strSQL = strSQL + "WHERE ip_address = @ipa";
             // Every active row with this address and port is soft-deleted, duplicates included.
             // Rows already deleted keep their old timestamp.
@@ -178,11 +178,11 @@ namespace CydeRio.Utilities.DataBaseUnit
         public Boolean iounitInfoDeleteByIoUnitId(NpgsqlConnection conn, string iounitid, ref String emsg)
         {
             // 削除時刻取得
-            System.DateTime jD0 = System.DateTime.Now;
-            String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+            System.DateTime now = System.DateTime.Now;
+            String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
 
             string strSQL = string.Empty;
-            strSQL = "UPDATE  iounit_info SET delete_flg = 1, update_datetime = '" + jST0 + "' ";
+            strSQL = "UPDATE  iounit_info SET delete_flg = 1, update_datetime = '" + utcNow + "' ";
             // iounitid is text cast to bigint in SQL. A null becomes '', and that or any
             // non-numeric text makes the cast fail and the method return false.
             strSQL += "WHERE iounit_info_id = CAST(@iounitid AS bigint)";
@@ -248,8 +248,8 @@ namespace CydeRio.Utilities.DataBaseUnit
             try
             {
                 //
-                System.DateTime jD0 = System.DateTime.Now;
-                String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+                System.DateTime now = System.DateTime.Now;
+                String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
                 //
                 string strSQL = string.Empty;
                 strSQL = "INSERT INTO iounit_info";
@@ -257,8 +257,8 @@ namespace CydeRio.Utilities.DataBaseUnit
                 // '' rather than NULL.
                 strSQL = strSQL + " ( remarks, delete_flg, create_user, create_datetime, update_user, update_datetime, ";
                 strSQL = strSQL + "ip_address, port, "
-                        + "model_name, poll_timesec) " + "VALUES (" + "@remarks, " + "0, " + "'system', '" + jST0 + "', "
-                        + "'system', '" + jST0 + "', " + "@ip_address, " + "@port, "
+                        + "model_name, poll_timesec) " + "VALUES (" + "@remarks, " + "0, " + "'system', '" + utcNow + "', "
+                        + "'system', '" + utcNow + "', " + "@ip_address, " + "@port, "
                         + "@model_name, " + "CAST(@poll_timesec AS numeric)" + " );";
                 //
                 NpgsqlCommand ocmd = new NpgsqlCommand(strSQL, conn);
@@ -304,14 +304,14 @@ namespace CydeRio.Utilities.DataBaseUnit
                 //
                 string iun = iounit_info_id.ToString();
                 //
-                System.DateTime jD0 = System.DateTime.Now;
-                String jST0 = DtimeConvert.Instance.ConvertLocalToUtcDatetime(jD0);
+                System.DateTime now = System.DateTime.Now;
+                String utcNow = DtimeConvert.Instance.ConvertLocalToUtcDatetime(now);
                 //
                 string strSQL = string.Empty;
         	    // All editable columns are rewritten and create_* columns are kept. poll_timesec
         	    // follows the same numeric cast rule as the insert.
         	    strSQL = "UPDATE iounit_info SET "
-                        + "remarks=@remarks, " + "update_user='system', " + "update_datetime='" + jST0 + "', "
+                        + "remarks=@remarks, " + "update_user='system', " + "update_datetime='" + utcNow + "', "
                         + "ip_address=@ip_address, " + "port=@port, " + "model_name=@model_name, "
                         + "poll_timesec=CAST(@poll_timesec AS numeric)" + " ";
                 // 更新条件を追加
