@@ -72,7 +72,7 @@ namespace WellaNor
             _stsCheckTimer = new System.Timers.Timer();
             // The first tick fires 100 ms after Start so the first poll happens almost at once.
             // The Elapsed handler then switches to the configured interval for every later tick.
-            _stsCheckTimer.Interval = (double)100d;
+            _stsCheckTimer.Interval = 100d;
             _stsCheckTimer.Elapsed += _stsCheckTimer_Elapsed;
 
 
