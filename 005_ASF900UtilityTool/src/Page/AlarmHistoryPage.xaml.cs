@@ -140,11 +140,11 @@ namespace ASF900UtilityTool.Page
     // The same page refresh is used by Prev, Next and the alarm-number box. Import data takes
     // priority over loaded data, and with neither flag set nothing is drawn.
     if (this.viewPointerGet(this.startPtr)) {
-     this.readPtr = (int)this.startPtr;
+     this.readPtr = this.startPtr;
      if (this.bInportMap) {
-      this.mapView(this.impDataTable, (int)this.startPtr, (int)this.endPtr);
+      this.mapView(this.impDataTable, this.startPtr, this.endPtr);
      } else if (this.bLoadMap) {
-      this.mapView(this.rtDataTable, (int)this.startPtr, (int)this.endPtr);
+      this.mapView(this.rtDataTable, this.startPtr, this.endPtr);
      }
     }
    }
@@ -160,11 +160,11 @@ namespace ASF900UtilityTool.Page
     // condition stops any further paging.
     this.startPtr = this.endPtr++;
     if (this.viewPointerGet(this.startPtr)) {
-     this.readPtr = (int)this.startPtr;
+     this.readPtr = this.startPtr;
      if (this.bInportMap) {
-      this.mapView(this.impDataTable, (int)this.startPtr, (int)this.endPtr);
+      this.mapView(this.impDataTable, this.startPtr, this.endPtr);
      } else if (this.bLoadMap) {
-      this.mapView(this.rtDataTable, (int)this.startPtr, (int)this.endPtr);
+      this.mapView(this.rtDataTable, this.startPtr, this.endPtr);
      }
     }
    }
@@ -215,7 +215,7 @@ namespace ASF900UtilityTool.Page
     }
    }
    if (chk != 0) {
-    msg += (string)nomsg;
+    msg += nomsg;
     MessageBox.Show(msg,
                              "Import",
                               MessageBoxButtons.OK,
@@ -313,7 +313,7 @@ namespace ASF900UtilityTool.Page
                                MessageBoxButtons.OK,
                                MessageBoxIcon.Exclamation);
    }
-   this.mapView(this.impDataTable, (int)this.startPtr, (int)this.endPtr);
+   this.mapView(this.impDataTable, this.startPtr, this.endPtr);
    MessageBox.Show("Import Completed !!",
                             "Import",
                              MessageBoxButtons.OK,
@@ -453,15 +453,15 @@ namespace ASF900UtilityTool.Page
     if (ptr <= 0) ptr = 1;
 
     if (this.viewPointerGet(ptr)) {
-     this.startPtr = (int)ptr;
-     this.readPtr = (int)ptr;
+     this.startPtr = ptr;
+     this.readPtr = ptr;
      if (this.bInportMap)
      {
-      this.mapView(this.impDataTable, (int)this.startPtr, (int)this.endPtr);
+      this.mapView(this.impDataTable, this.startPtr, this.endPtr);
      }
      else if (this.bLoadMap)
      {
-      this.mapView(this.rtDataTable, (int)this.startPtr, (int)this.endPtr);
+      this.mapView(this.rtDataTable, this.startPtr, this.endPtr);
      }
     }
     this.skipButton(true);
@@ -519,8 +519,8 @@ namespace ASF900UtilityTool.Page
   {
    bool result = false;
    if (ptr <= totalPtr) {
-    endPtr = (int)ptr + PAGE_LIMIT_DATA;
-    if (endPtr > totalPtr) endPtr = (int)totalPtr + 1;
+    endPtr = ptr + PAGE_LIMIT_DATA;
+    if (endPtr > totalPtr) endPtr = totalPtr + 1;
     result = true;
    }
    return result;
@@ -559,7 +559,7 @@ namespace ASF900UtilityTool.Page
    GC.Collect();
    for (int i = dataidx; i < dataEnd; i++)
    {
-    DataRow row = dt.Rows[(int)i];
+    DataRow row = dt.Rows[i];
     camNo = (Int64)row["CameraNo"];
     shotDate = (string)row["ShotDate"];
     detectId = (Int64)row["DetectId"];
@@ -567,11 +567,11 @@ namespace ASF900UtilityTool.Page
     // folders. The alarm face uses the camera number as its key and the registered face uses the
     // detect id, the same keys the export used in fileCopy.
     if (this.bInportMap) {
-     string filePath = (string)SJ_ALM_FILE_PATH;
-     file = (string)FileAccess.Instance.fileNameConvert(camNo, (string)row["AlmFace"]);
+     string filePath = SJ_ALM_FILE_PATH;
+     file = FileAccess.Instance.fileNameConvert(camNo, (string)row["AlmFace"]);
      almFace = Path.GetFullPath(filePath + file);
-     filePath = (string)SJ_REG_FILE_PATH;
-     file = (string)FileAccess.Instance.fileNameConvert(detectId, (string)row["RegFace"]);
+     filePath = SJ_REG_FILE_PATH;
+     file = FileAccess.Instance.fileNameConvert(detectId, (string)row["RegFace"]);
      regFace = Path.GetFullPath(filePath + file);
     } else {
      almFace = (string)row["AlmFace"];
@@ -579,7 +579,7 @@ namespace ASF900UtilityTool.Page
     }
     score = (decimal)row["Score"];
     alarmHistoryMappingItem mapping = new alarmHistoryMappingItem(
-                                                 (int)i + 1,
+                                                 i + 1,
                                                  almFace,
                                                  camNo,
                                                  shotDate,
@@ -776,7 +776,7 @@ namespace ASF900UtilityTool.Page
     }
     else
     {
-     this.mapView(this.rtDataTable, (int)this.startPtr, (int)this.endPtr);
+     this.mapView(this.rtDataTable, this.startPtr, this.endPtr);
      result = true;
     }
     // The connection is closed on both the success path and the error path.

@@ -67,9 +67,9 @@ namespace ASF900UtilityTool.Utility
                 {
                     // Column order must match DB_ALIVEID_SQL. A type mismatch falls into the empty
                     // catch and returns false.
-                    svId = (long)dr.GetInt64(0);
-                    svIpa = (string)dr.GetString(1);
-                    svNodeNo = (short)dr.GetInt16(2);
+                    svId = dr.GetInt64(0);
+                    svIpa = dr.GetString(1);
+                    svNodeNo = dr.GetInt16(2);
                     ret = true;
                 }
                 else

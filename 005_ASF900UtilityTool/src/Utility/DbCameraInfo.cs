@@ -73,7 +73,7 @@ namespace ASF900UtilityTool.Utility
                     // A read or type error falls into the empty catch, so false can mean either
                     // the end or a failure.
                     camId = dr.GetInt64(0);
-                    camIpa = (string)dr.GetString(1);
+                    camIpa = dr.GetString(1);
                     ret = true;
                 }
                 else

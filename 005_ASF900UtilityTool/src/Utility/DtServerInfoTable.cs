@@ -724,7 +724,7 @@ namespace ASF900UtilityTool.Utility
                 // Node type 0 is treated as the broker, matching the "BRK" choice elsewhere. Only
                 // the first one's AliveId is returned, and aid is untouched when none exists. A
                 // DBNull AliveId, as left by nodeTableSetByMac, makes the long cast throw.
-                if ((Int16)row[SV_NODE_TYPE] == (Int16)0)
+                if ((Int16)row[SV_NODE_TYPE] == 0)
                 {
                     //見つけた
                     aid = (long)row[SV_ALIVE_ID];
