@@ -390,7 +390,7 @@ namespace CydeRio.PageView
                     {
                         // GetString throws if the value column is NULL. The empty catch below then
                         // swallows that, so the method returns false.
-                        brkIp = (string)reader.GetString(0);
+                        brkIp = reader.GetString(0);
                         bRet = true;
                         break;
                     }

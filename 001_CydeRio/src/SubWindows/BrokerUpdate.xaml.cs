@@ -1110,7 +1110,7 @@ namespace CydeRio.SubWindows
                 iButtonStatus = BTN_IPADD;
                 iUpdateStatus++;
 
-                cbxHost.Items.Add((string)ret);
+                cbxHost.Items.Add(ret);
                 cbxHost.SelectedIndex = cbxHost.Items.Count - 1;
             }
             else
@@ -1129,7 +1129,7 @@ namespace CydeRio.SubWindows
 
                 // Remove deletes the first entry with this text. If two entries are the same, an
                 // earlier one may be removed.
-                cbxHost.Items.Remove((string)ipa);
+                cbxHost.Items.Remove(ipa);
                 cbxHost.SelectedIndex = 0;
             }
         }

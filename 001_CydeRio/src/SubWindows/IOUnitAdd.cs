@@ -1273,7 +1273,7 @@ namespace CydeRio.SubWindows
                 if (tItem != null)
                 {
                     // ＩＯアクション一覧の選択アイテムへ設定
-                    LViewIOActList.SelectedItem = (MappingItemIOAction)tItem;
+                    LViewIOActList.SelectedItem = tItem;
                 }
 
             }

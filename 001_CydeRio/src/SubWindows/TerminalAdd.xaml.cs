@@ -281,7 +281,7 @@ namespace CydeRio.SubWindows
                 string items = "---------------------------";
                 // A message code of -1 marks a separator row. It is shown as a dashed line and has
                 // an empty type code in cmbTypeTbl.
-                if (msgCode != (long)-1)
+                if (msgCode != -1)
                 {
                     items = LangManager.Instance.GetMessage(msgCode);
                 }
