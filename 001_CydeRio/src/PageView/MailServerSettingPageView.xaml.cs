@@ -499,7 +499,7 @@ namespace CydeRio.PageView
             {
                 myConnect.Open();
                 Npgsql.NpgsqlCommand myCommand = new Npgsql.NpgsqlCommand(SQL, myConnect);
-                int nRegRec = myCommand.ExecuteNonQuery();
+                myCommand.ExecuteNonQuery();
 
                 iRet = true;
             }

@@ -621,7 +621,7 @@ namespace CydeRio.PageView
                 connection.Open();
 
                 var command = new Npgsql.NpgsqlCommand(strSql, connection);
-                int iRetVal = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
 
                 // True even if no row matched cid.
                 isProc = true;
@@ -922,7 +922,7 @@ namespace CydeRio.PageView
                 connection.Open();
 
                 var command = new Npgsql.NpgsqlCommand(strSql, connection);
-                int iRetVal = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
 
                 isProc = true;
             }

@@ -1017,7 +1017,7 @@ namespace CydeRio.PageView
                 ommConnection.Open();
                 //削除処理
                 NpgsqlCommand command = new NpgsqlCommand(delsql, ommConnection);
-                int rc1 = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
                 sts = true;
             }
             catch (Exception ex)

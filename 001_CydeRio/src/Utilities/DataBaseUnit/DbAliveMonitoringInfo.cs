@@ -192,7 +192,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 DBConn.Open();
 
                 NpgsqlCommand command = new NpgsqlCommand(sql, DBConn);
-                int nRow = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
                 NpgsqlCommand selCommand = new NpgsqlCommand(selSql, DBConn);
                 NpgsqlDataReader dr = selCommand.ExecuteReader();
                 while(dr.Read())
@@ -368,7 +368,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 DBConn.Open();
 
                 NpgsqlCommand command = new NpgsqlCommand(sql, DBConn);
-                int nRow = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
                 result = true;
             }
             catch (Exception e)

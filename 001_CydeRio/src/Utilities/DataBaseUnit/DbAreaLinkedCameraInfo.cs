@@ -104,7 +104,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 sqlUpd += ";";
                 #endregion
                 NpgsqlCommand cmd3 = new NpgsqlCommand(sqlUpd, conn);
-                int nRow2 = cmd3.ExecuteNonQuery();
+                cmd3.ExecuteNonQuery();
                 result = true;
             }
             catch (Exception ex)

@@ -161,7 +161,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     string updateSQL = "UPDATE camera_info SET camera_id = '" + camId + "' WHERE camera_info_id= '" + camId + "';";
                     dr.Close();
                     NpgsqlCommand cmd4 = new NpgsqlCommand(updateSQL, conn);
-                    int nRow3 = cmd4.ExecuteNonQuery();
+                    cmd4.ExecuteNonQuery();
                     result = true;
                     break;
                 }
@@ -294,7 +294,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     NpgsqlCommand cmd2 = new NpgsqlCommand(sql, conn);
                     // An exception stops the loop, but rows already updated stay changed unless
                     // the caller wraps this in a transaction.
-                    int nRow2 = cmd2.ExecuteNonQuery();
+                    cmd2.ExecuteNonQuery();
                 }
 
                 result = true;

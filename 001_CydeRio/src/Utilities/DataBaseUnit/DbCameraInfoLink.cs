@@ -59,7 +59,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 sqlInt += ";";
                 #endregion
                 NpgsqlCommand cmd2 = new NpgsqlCommand(sqlInt, conn);
-                int nRow2 = cmd2.ExecuteNonQuery();
+                cmd2.ExecuteNonQuery();
                 result = true;
             }
             catch (Exception ex)
@@ -123,7 +123,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 sqlUpd = sqlUpd + " WHERE camera_info_id = " + cid + " AND delete_flg = 0;";
                 #endregion
                 NpgsqlCommand cmd4 = new NpgsqlCommand(sqlUpd, conn);
-                int nRow3 = cmd4.ExecuteNonQuery();
+                cmd4.ExecuteNonQuery();
                 result = true;
             }
             catch (Exception ex)

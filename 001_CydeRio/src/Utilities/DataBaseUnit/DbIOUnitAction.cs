@@ -230,7 +230,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                         +     camId + ", " + iounitId + ", " + bit + ", " + dwell + "  );";
                 //
                 NpgsqlCommand ocmd = new NpgsqlCommand(strSQL, conn);
-                int ok = ocmd.ExecuteNonQuery();
+                ocmd.ExecuteNonQuery();
                 retStat = true;
             }
             catch (System.Exception ex)
@@ -280,7 +280,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 NpgsqlCommand  ocmd = new NpgsqlCommand(strSQL, conn);
                 // A soft-deleted or missing actId matches no row, yet the method still returns
                 // true.
-                int erec01 = ocmd.ExecuteNonQuery();
+                ocmd.ExecuteNonQuery();
                 retStat = true;
             }
             catch (System.Exception ex)

@@ -269,7 +269,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 // poll_timesec is text cast to numeric in SQL. A null sent as '', or any
                 // non-numeric text, makes the insert fail and return false with dmsg0202.
                 ocmd.Parameters.AddWithValue("@poll_timesec", poll_timesec ?? string.Empty);
-                int ok = ocmd.ExecuteNonQuery();
+                ocmd.ExecuteNonQuery();
                 retStat = true;
             }
             catch (System.Exception ex)
@@ -325,7 +325,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 ocmd.Parameters.AddWithValue("@poll_timesec", poll_timesec ?? string.Empty);
                 // The id is written into the WHERE as decimal text. With delete_flg = 0, a deleted
                 // or missing unit matches no row, but true is still returned.
-                int erec01 = ocmd.ExecuteNonQuery();
+                ocmd.ExecuteNonQuery();
                 retStat = true;
             }
             catch (System.Exception ex)

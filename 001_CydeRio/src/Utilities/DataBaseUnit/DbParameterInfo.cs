@@ -1150,7 +1150,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                 command.Parameters.AddWithValue("value", value ?? string.Empty);
                 command.Parameters.AddWithValue("key1", key1 ?? string.Empty);
                 command.Parameters.AddWithValue("key2", key2 ?? string.Empty);
-                Int32 n = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
                 ret = true;
             }
             catch (System.Exception e)

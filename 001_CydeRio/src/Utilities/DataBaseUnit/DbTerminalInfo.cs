@@ -546,7 +546,7 @@ namespace CydeRio.Utilities.DataBaseUnit
                     cmd.Parameters.Add(UntypedParam("@path", sPath));
                     cmd.Parameters.Add(UntypedParam("@query", sQuery));
                 }
-                int nret = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 bResult = true;
             }
             catch (Exception ex)
