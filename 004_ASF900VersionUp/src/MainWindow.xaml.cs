@@ -1277,7 +1277,7 @@ namespace ASF900VersionUp
                         LogWrite.logWrite("Info", "[sqlModeProc] " + title + " Versin update start");
                         NpgsqlCommand cmd = new NpgsqlCommand(sql, brk_conn);
                         cmd.Parameters.AddWithValue("@ver", Ver);
-                        var vals = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
                         LogWrite.logWrite("Info", "[sqlModeProc] " + title + " Versin update end");
 
                         // Antovacuum & 時間の調整 ( Master ServerのみでOK Slaveは触れない)
@@ -1317,7 +1317,7 @@ namespace ASF900VersionUp
                         var sql3 = @"VACUUM FULL regist_work;";
                         LogWrite.logWrite("Info", "[sqlModeProc] " + title + " Auto Vacuum setting start [" + sql3 + "]");
                         var cmd3 = new NpgsqlCommand(sql3, mm_conn);
-                        var vals3 = cmd3.ExecuteNonQuery();
+                        cmd3.ExecuteNonQuery();
                         LogWrite.logWrite("Info", "[sqlModeProc] " + title + " Auto Vacuum setting end[" + sql3 + "]");
                     }
                     else
@@ -1373,7 +1373,7 @@ namespace ASF900VersionUp
                             LogWrite.logWrite("Info", "[sqlModeProc] " + title + " Versin update start");
                             NpgsqlCommand cmd = new NpgsqlCommand(sql, brk_conn);
                             cmd.Parameters.AddWithValue("@ver", Ver);
-                            var vals = cmd.ExecuteNonQuery();
+                            cmd.ExecuteNonQuery();
                             LogWrite.logWrite("Info", "[sqlModeProc] " + title + " Versin update end");
 
                         }
@@ -1967,7 +1967,7 @@ namespace ASF900VersionUp
                         //トランケートの実行
                         sql = @"TRUNCATE " + table+";";
                         NpgsqlCommand cmd = new NpgsqlCommand(sql, brk_conn);
-                        var vals = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
 
                         DbConnect.Instance.ClosePostgre(brk_conn);
                         bretResult = true;

@@ -614,7 +614,7 @@ namespace ASF900VersionUp.Utilities
 
                     // SQL発行（OMMの端末情報を更新（通知先情報）する）
                     NpgsqlCommand cmd_brk = new NpgsqlCommand(sql, brkConn);
-                    int num = cmd_brk.ExecuteNonQuery();
+                    cmd_brk.ExecuteNonQuery();
                 }
             }
             catch (NpgsqlException e)
@@ -647,7 +647,7 @@ namespace ASF900VersionUp.Utilities
 
                 // SQL発行（OMM通知先情報テーブルを削除）
                 NpgsqlCommand cmd = new NpgsqlCommand(ommNotDestInfoSql, ommConn);
-                int num = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
             catch (NpgsqlException e)
             {
@@ -745,7 +745,7 @@ namespace ASF900VersionUp.Utilities
             NpgsqlCommand cmd = new NpgsqlCommand(sql, conn);
             try
             {
-                int r = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 result = true;
             }
             catch (NpgsqlException e)
