@@ -637,8 +637,7 @@ namespace CydeRio.SubWindows
         /// <returns></returns>
         private bool brokerParamaterInfoUpdateToDB(string connnIp, string brokerIp, string brokerMac, long brokerId)
         {
-            bool fRet = DbParameterInfo.Instance.parameterInfoUpdateForBroker(connnIp, brokerIp, brokerMac, brokerId, (short)1);
-            return fRet;
+            return DbParameterInfo.Instance.parameterInfoUpdateForBroker(connnIp, brokerIp, brokerMac, brokerId, (short)1);
         }
 
         private bool fmParameterInfoUpdateToDB()

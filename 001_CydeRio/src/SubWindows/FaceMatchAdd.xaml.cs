@@ -585,9 +585,7 @@ namespace CydeRio.SubWindows
         #region private bool serverInfoCheck(string brkIp, string brkMac, string fmIp, string fmMac)
         private bool serverInfoCheck(string brkIp, string brkMac, string fmIp, string fmMac)
         {
-            bool bRtn = Utility.Instance.serverInfoCheck(brkIp, brkMac, fmIp, fmMac);
-
-            return bRtn;
+            return Utility.Instance.serverInfoCheck(brkIp, brkMac, fmIp, fmMac);
         }
         #endregion
 
@@ -744,18 +742,14 @@ namespace CydeRio.SubWindows
         #region private bool fmNodeSetToDB(string brkIp, ref long aliveid, string ipa, string port, short type, short no, short brno, short redun)
         private bool fmNodeSetToDB(string brkIp, ref long aliveid, string ipa, string port, short type, short no, short brno, short redun)
         {
-            bool bRtn = DbAliveMonitoringInfo.Instance.aliveMonitoringInfoSet(brkIp, ref aliveid, ipa, port, type, no, brno, redun);
-
-            return bRtn;
+            return DbAliveMonitoringInfo.Instance.aliveMonitoringInfoSet(brkIp, ref aliveid, ipa, port, type, no, brno, redun);
         }
         #endregion
 
         #region private bool fmNodeUpdateToDB(string brkIp, long aliveid, string ipa, string port, short type, short no)
         private bool fmNodeUpdateToDB(string brkIp, long aliveid, string ipa, string port, short type, short no)
         {
-            bool bRtn = DbAliveMonitoringInfo.Instance.aliveMonitoringInfoUpdate(brkIp, aliveid, ipa, port, type, no);
-
-            return bRtn;
+            return DbAliveMonitoringInfo.Instance.aliveMonitoringInfoUpdate(brkIp, aliveid, ipa, port, type, no);
         }
         #endregion
 
@@ -907,9 +901,7 @@ namespace CydeRio.SubWindows
         /// </summary>
         private bool fmParameteInfoUpdateToDB(string connIp, string brokerIp, string brokerMac, long brokerId, string faceIp, string faceMac, long faceId, short nodeNo, ref string emsg)
         {
-            bool bRtn = DbParameterInfo.Instance.parameterInfoUpdateForFaceMatch(connIp, brokerIp, brokerMac, brokerId, faceIp, faceMac, faceId, nodeNo, ref emsg);
-
-            return bRtn;
+            return DbParameterInfo.Instance.parameterInfoUpdateForFaceMatch(connIp, brokerIp, brokerMac, brokerId, faceIp, faceMac, faceId, nodeNo, ref emsg);
         }
         #endregion
 
@@ -1271,9 +1263,7 @@ namespace CydeRio.SubWindows
         {
             // The server port sent to the camera is fixed at 80, the same port used for the node
             // rows.
-            bool bRtn = camInterface.Instance.updateFaceDataServerIp(user, pass, ipa, port, s2flag, s2id, updateIp, "80", ref emsg);
-
-            return bRtn;
+            return camInterface.Instance.updateFaceDataServerIp(user, pass, ipa, port, s2flag, s2id, updateIp, "80", ref emsg);
         }
         #endregion
 
@@ -1767,18 +1757,14 @@ namespace CydeRio.SubWindows
         #region private bool NodeSetToDB(string brkIp, ref long aliveid, string ipa, string port, short type, short no, short brno, short redun)
         private bool NodeSetToDB(string brkIp, ref long aliveid, string ipa, string port, short type, short no, short brno, short redun)
         {
-            bool bRtn = DbAliveMonitoringInfo.Instance.aliveMonitoringInfoSet(brkIp, ref aliveid, ipa, port, type, no, brno, redun);
-
-            return bRtn;
+            return DbAliveMonitoringInfo.Instance.aliveMonitoringInfoSet(brkIp, ref aliveid, ipa, port, type, no, brno, redun);
         }
         #endregion
 
         #region private bool NodeUpdateToDB(string brkIp, long aliveid, string ipa, string port, short type, short no, short brno, short redun)
         private bool NodeUpdateToDB(string brkIp, long aliveid, string ipa, string port, short type, short no, short brno, short redun)
         {
-            bool bRtn = DbAliveMonitoringInfo.Instance.aliveMonitoringInfoUpdate(brkIp, aliveid, ipa, port, type, no, brno, redun);
-
-            return bRtn;
+            return DbAliveMonitoringInfo.Instance.aliveMonitoringInfoUpdate(brkIp, aliveid, ipa, port, type, no, brno, redun);
         }
         #endregion
 

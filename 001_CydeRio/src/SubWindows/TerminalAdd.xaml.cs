@@ -1639,8 +1639,7 @@ namespace CydeRio.SubWindows
         {
             // Joins the six pairs into twelve characters without separators; empty boxes give a
             // shorter string.
-            string mac = txtMac1.Text + txtMac2.Text + txtMac3.Text + txtMac4.Text + txtMac5.Text + txtMac6.Text;
-            return (mac);
+            return txtMac1.Text + txtMac2.Text + txtMac3.Text + txtMac4.Text + txtMac5.Text + txtMac6.Text;
         }
         //=============================================================================
         /// <summary>

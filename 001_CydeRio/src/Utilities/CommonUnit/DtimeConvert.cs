@@ -35,8 +35,7 @@ namespace CydeRio.Utilities.CommonUnit
             // A value with Kind Unspecified is read as local time. A value with Kind Utc makes
             // ConvertTimeToUtc throw ArgumentException.
             DateTime dtimeutc = TimeZoneInfo.ConvertTimeToUtc(dtimelocal, tzlocal);
-            string strUtcDatetime = ConvertDatetimeType(dtimeutc);
-            return strUtcDatetime;
+            return ConvertDatetimeType(dtimeutc);
         }
 
         public string ConvertDatetimeType(DateTime dtimef)

@@ -105,13 +105,11 @@ namespace CydeRio.Utilities.FileUnit {
         //カレントディレクトリの絶対パスを取得
         public string CurrentDirectoryGet() {
             //カレントディレクトリを取得
-            string cd = Directory.GetCurrentDirectory();
-            return cd;
+            return Directory.GetCurrentDirectory();
         }
 
         public string parentDirectoryGet(string path) {
-            string pd = Directory.GetParent(path).ToString();
-            return pd;
+            return Directory.GetParent(path).ToString();
         }
 
         //passNameから、ファイルのフォルダ名(フルパス)を取得

@@ -189,8 +189,7 @@ namespace CydeRio.Utilities.ProtocolUnit
         private HttpWebResponse SendCgi(string user, string pass, string ip, string cgi, bool isSSL = false)
         {
             //Post指定が無い場合はGET動作
-            HttpWebResponse response = SendCgi(user, pass, ip, cgi, "", isSSL);
-            return response;
+            return SendCgi(user, pass, ip, cgi, "", isSSL);
         }
 
         /// <summary>
@@ -956,8 +955,7 @@ namespace CydeRio.Utilities.ProtocolUnit
         private string GetUriSetDataCgiForS2(byte kind)
         {
             // Set and get go to the same adam.cgi URL and differ only in the appended payload.
-            string strUri = GetUriGetDataCgiForS2(kind);
-            return strUri;
+            return GetUriGetDataCgiForS2(kind);
         }
 
         /// <summary>
