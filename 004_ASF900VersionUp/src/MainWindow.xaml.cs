@@ -1443,9 +1443,7 @@ namespace ASF900VersionUp
             }
 
             // SQLファイル一覧取得
-            string[] arrSqlFiles = Directory.GetFiles(sqlFilePath, "*.sql", SearchOption.AllDirectories);
-
-            return arrSqlFiles;
+            return Directory.GetFiles(sqlFilePath, "*.sql", SearchOption.AllDirectories);
         }
 
         private bool updateDatabase(NpgsqlConnection conn, string[] db_info, string[] sqls, out string message)
@@ -2131,8 +2129,7 @@ namespace ASF900VersionUp
                 doingBar = doneLimitBar - 1;
             }
             // Integer math: doingBar 3 of 10 gives 3*1000/10 = 300.
-            int doingBarResult = (doingBar * MAX_PROGRESS_BARCNT) / doneLimitBar;
-            return doingBarResult;
+            return (doingBar * MAX_PROGRESS_BARCNT) / doneLimitBar;
         }
 
 
