@@ -27,9 +27,7 @@ namespace ASF900UtilityTool.Utility
 
             TimeZoneInfo tzlocal = TimeZoneInfo.Local;
 
-            string dtimeUTC = TimeZoneInfo.ConvertTimeToUtc(dtimelocal, tzlocal).ToString("yyyy-MM-dd HH:mm:ss");
-
-            return (dtimeUTC);
+            return TimeZoneInfo.ConvertTimeToUtc(dtimelocal, tzlocal).ToString("yyyy-MM-dd HH:mm:ss");
         }
     }
 }

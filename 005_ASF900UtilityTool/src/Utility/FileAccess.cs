@@ -166,9 +166,7 @@ namespace ASF900UtilityTool.Utility
 
         public string dirNameGet(string passName)
         {
-            string dirName = Path.GetDirectoryName(passName);
-
-            return dirName;
+            return Path.GetDirectoryName(passName);
 
         }
 
@@ -197,14 +195,12 @@ namespace ASF900UtilityTool.Utility
 
         public string currentDirectoryGet()
         {
-            string curdir = Directory.GetCurrentDirectory();
-            return curdir;
+            return Directory.GetCurrentDirectory();
         }
 
         public string parentDirectoryGet(string path)
         {          
-            string newdir = Directory.GetParent(path).ToString();
-            return newdir;
+            return Directory.GetParent(path).ToString();
         }
 
         public string parentDirectoryGet()
@@ -263,21 +259,17 @@ namespace ASF900UtilityTool.Utility
         {
            
 
-            string fileName = Path.GetFileName(passName);
-            return fileName;
+            return Path.GetFileName(passName);
         }
 
         public string fileNameGetWithoutExtension(string passName)
         {
-            string fileName = Path.GetFileNameWithoutExtension(passName);
-            return fileName;
+            return Path.GetFileNameWithoutExtension(passName);
         }
 
         public string extensionNameGet(string passName)
         {
-            string extensions = Path.GetExtension(passName);
-
-            return extensions;
+            return Path.GetExtension(passName);
         }
 
 
@@ -478,11 +470,9 @@ namespace ASF900UtilityTool.Utility
         public string fileNameConvert(long camNo, string passName)
         {
 
-            string src_name = Path.GetFileName(passName);
             // D3 pads the number to at least three digits and drops the folder part. Camera 7 with
             // "C:\a\img.bmp" gives "007_img.bmp", and 1234 gives "1234_img.bmp".
-            string conv_str = string.Format("{0:D3}", camNo) + "_" + Path.GetFileName(passName);
-            return conv_str;
+            return string.Format("{0:D3}", camNo) + "_" + Path.GetFileName(passName);
         }
 
         public void fileCopy(long camNo, string passName, string dstDirName)
