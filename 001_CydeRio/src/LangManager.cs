@@ -43,7 +43,7 @@ namespace CydeRio
         /// <summary>
         /// Static, and it is not reset to LANG_ERR_NONE when a later call succeeds.
         /// </summary>
-        public static int LangErrorCode = 0;
+        public static int LangErrorCode = LANG_ERR_NONE;
 
         // Language Manager
         private static LangManager instance;
@@ -205,16 +205,16 @@ namespace CydeRio
                     {
                         // LangFileName, LangFileType and LangFileErr are parallel lists, and the
                         // same index refers to the same file.
-                        LangFileType.Add(1);
+                        LangFileType.Add(LANG_JPN);
                     }
                     else if (LANG_STR_ENG.CompareTo(FileLang) == 0)
                     {
-                        LangFileType.Add(0);
+                        LangFileType.Add(LANG_ENG);
                     }
                     else
                     {
                         // A file with an unknown language name is listed as English.
-                        LangFileType.Add(0);
+                        LangFileType.Add(LANG_ENG);
                     }
                     // Language File Error
                     LangFileErr.Add(langErr);

@@ -1392,7 +1392,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnAllProc_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 0;
+            selProc = SEL_PROC_ALL;
         }
         /// <summary>
         /// プロセス１ラジオボタン押下
@@ -1401,7 +1401,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc1_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 1;
+            selProc = SEL_PROC1;
         }
         /// <summary>
         /// プロセス２ラジオボタン押下
@@ -1410,7 +1410,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnproc2_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 2;
+            selProc = SEL_PROC2;
         }
         /// <summary>
         /// プロセス３ラジオボタン押下
@@ -1419,7 +1419,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc3_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 3;
+            selProc = SEL_PROC3;
         }
         /// <summary>
         /// プロセス４ラジオボタン押下
@@ -1428,7 +1428,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc4_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 4;
+            selProc = SEL_PROC4;
         }
         /// <summary>
         /// プロセス５ラジオボタン押下
@@ -1437,7 +1437,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc5_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 5;
+            selProc = SEL_PROC5;
         }
         /// <summary>
         /// プロセス６ラジオボタン押下
@@ -1446,7 +1446,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc6_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 6;
+            selProc = SEL_PROC6;
         }
         /// <summary>
         /// プロセス７ラジオボタン押下
@@ -1455,7 +1455,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc7_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 7;
+            selProc = SEL_PROC7;
         }
         /// <summary>
         /// プロセス８ラジオボタン押下
@@ -1464,7 +1464,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc8_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 8;
+            selProc = SEL_PROC8;
         }
         /// <summary>
         /// プロセス９ラジオボタン押下
@@ -1473,7 +1473,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc9_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 9;
+            selProc = SEL_PROC9;
         }
         /// <summary>
         /// プロセス10ラジオボタン押下
@@ -1482,7 +1482,7 @@ namespace CydeRio.PageView
         /// <param name="e">RoutedEventArgs</param>
         private void rbtnProc10_Checked(object sender, RoutedEventArgs e)
         {
-            selProc = 10;
+            selProc = SEL_PROC10;
         }
 
         /// <summary>

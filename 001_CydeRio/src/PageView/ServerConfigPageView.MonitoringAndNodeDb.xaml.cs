@@ -55,7 +55,7 @@ namespace CydeRio.PageView
                         Image img = (Image)sp.Children[0];
                         // Only types 0 and 1 get an icon; any other type skips the icon but still
                         // records the fault.
-                        if (nodeType == 0)
+                        if (nodeType == DB_DEF_BROKER_NODE)
                         {
                             //ブローカ
                             switch (errType)
@@ -68,7 +68,7 @@ namespace CydeRio.PageView
                                     break;
                             }
                         }
-                        else if (nodeType == 1)
+                        else if (nodeType == DB_DEF_FM_NODE)
                         {
                             //FM
                             switch (errType)
@@ -111,7 +111,7 @@ namespace CydeRio.PageView
                     TreeViewItem tvItem = (TreeViewItem)this.ucSystemTreeView.treeSystemView.SelectedItem;
                     StackPanel sp = (StackPanel)tvItem.Header;
                     Image img = (Image)sp.Children[0];
-                    if (nodeType == 0)
+                    if (nodeType == DB_DEF_BROKER_NODE)
                     {
                         // key 0 restores the plain icon and any other value the key variant; for
                         // nodeType other than 0 the FM icons are used.

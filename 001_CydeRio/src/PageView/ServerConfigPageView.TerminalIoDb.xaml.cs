@@ -1320,7 +1320,7 @@ namespace CydeRio.PageView
 				short nodeType = (short)RecordData["NodeType"];
 				// Rows with NodeType 0 are not added to the list. Only the other node types appear
 				// on screen.
-				if (nodeType == 0)
+				if (nodeType == DB_DEF_BROKER_NODE)
 				{
 					cluster = LangManager.Instance.GetMessage(20011015L);
 				}
@@ -1333,7 +1333,7 @@ namespace CydeRio.PageView
 
 					string redunNo = "";
 					short redun = (short)RecordData["Redun"];
-					if (redun == 0)
+					if (redun == DB_DEF_REDCY_ACT)
 					{
 						redunNo = CydeRio.Properties.Resources.msg6015;
 					}

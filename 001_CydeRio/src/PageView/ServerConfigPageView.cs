@@ -815,7 +815,7 @@ namespace CydeRio.PageView
                 short ntype = (short)dr["NodeType"];
                 // NodeType 1 marks a face-match server. Only those rows can match the selected
                 // address.
-                if (ntype == 1)
+                if (ntype == DB_DEF_FM_NODE)
                 {
                     if (Utility.Instance.ipV4AddressSameCheck(selectip, ipa))
                     {

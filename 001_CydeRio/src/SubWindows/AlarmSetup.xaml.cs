@@ -74,7 +74,7 @@ namespace CydeRio.SubWindows
             btnCancel.Content = LangManager.Instance.GetMessage((long)LangId.id10012014);
             // Read-only controls and edit controls share the same grid cells, so each mode hides
             // the other set.
-            if (_mode == 0)     // 参照
+            if (_mode == MODE_REF)
             {
                 // コントロール設定
                 tbxDestMail.Visibility = Visibility.Hidden;

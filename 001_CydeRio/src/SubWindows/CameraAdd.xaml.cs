@@ -925,7 +925,7 @@ namespace CydeRio.SubWindows
             {
                 if (bX265Camera)
                 {
-                    CbxSuperDynamic.SelectedIndex = 1;
+                    CbxSuperDynamic.SelectedIndex = SD_NORMAL;
                     strCamSuperDynamic = "On";
 
                     CbxTransCycle.Visibility = Visibility.Hidden;
@@ -942,7 +942,7 @@ namespace CydeRio.SubWindows
                 }
                 else if (bS2Camera)
                 {
-                    CbxSuperDynamic.SelectedIndex = 0;
+                    CbxSuperDynamic.SelectedIndex = SD_OFF;
                     strCamSuperDynamic = "Off";
 
                     CbxTransCycle.Visibility = Visibility.Hidden;
@@ -959,7 +959,7 @@ namespace CydeRio.SubWindows
                 }
                 else
                 {
-                    CbxSuperDynamic.SelectedIndex = 0;
+                    CbxSuperDynamic.SelectedIndex = SD_OFF;
                     strCamSuperDynamic = "Off";
 
                     CbxTransCycle.Visibility = Visibility.Hidden;

@@ -97,8 +97,7 @@ namespace CydeRio.SubWindows
             // カウント加算
             cnt = plusCount(cnt);
 
-            // The fixed 1000 must stay equal to INTERVAL_TIME, or the time limit drifts.
-            timecnt = timecnt + 1000;
+            timecnt = timecnt + INTERVAL_TIME;
 
             // 時間制限5分
             if (timecnt <= LIMIT_TIME)

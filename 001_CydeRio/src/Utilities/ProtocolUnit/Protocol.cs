@@ -520,11 +520,11 @@ namespace CydeRio.Utilities.ProtocolUnit
                     switch (code)
                     {
                         // 該当CGIが存在しない
-                        case 404:
+                        case CGI_RESPONSE_ERR404:
                             message = LangManager.Instance.GetMessage(20023005L);
                             break;
                         // ID、パスワード不正
-                        case 401:
+                        case CGI_RESPONSE_ERR401:
                             message = LangManager.Instance.GetMessage(20023017L);
                             break;
                         // 想定外
