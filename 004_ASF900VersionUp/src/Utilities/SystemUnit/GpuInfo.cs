@@ -85,7 +85,7 @@ namespace ASF900VersionUp.Utilities.SystemUnit
         /// <summary>
         /// 必須グラフィックボードドライババージョン番号
         /// </summary>
-        public static int MUST_VERSION = 41181;
+        public static int MUST_VERSION = GpuInfoData.mustVersion;
 
         private const int vPartsNum = 4;
         /// <summary>
