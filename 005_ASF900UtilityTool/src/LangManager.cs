@@ -178,7 +178,7 @@ namespace ASF900UtilityTool
             int ret;
             foreach (string name in names )
             {
-                ret = 0;
+                ret = LANG_ERR_NONE;
                 if (Read(name))
                 {
                     // Files whose first field is not the identify string are skipped without

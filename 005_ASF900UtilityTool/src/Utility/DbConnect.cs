@@ -61,7 +61,7 @@ namespace ASF900UtilityTool.Utility
 
             strServerIpAddress = ipa;
 
-            string sqlString = DB_CONNECT_SERVER + strServerIpAddress + ";Port=" + "5432" + ";";
+            string sqlString = DB_CONNECT_SERVER + strServerIpAddress + ";" + DB_CONNECT_PORT + DB_LOCAL_PORT + ";";
             if (dbname == "OMM")
             {
                 pswd = MainWindow.p3;

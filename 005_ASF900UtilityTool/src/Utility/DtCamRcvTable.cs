@@ -60,7 +60,7 @@ namespace ASF900UtilityTool.Utility
             camRcvTable.Columns.Add(DT_RCV_DATE, typeof(string));
 
             // 受信状態(0:00 - 23:00)
-            for (int i = 0; i <= 23; i++) {
+            for (int i = DEF_TERM_MIN; i <= DEF_TERM_MAX; i++) {
                 // The hour is padded to two digits, so i = 7 gives the column "Time07".
                 string strColName = DT_TERM + string.Format("{0:D2}", i);
                 camRcvTable.Columns.Add(strColName, typeof(string));
@@ -118,7 +118,7 @@ namespace ASF900UtilityTool.Utility
                 dRow[DT_RCV_DATE] = rcvDate;
 
                 // 受信状態(0:00 - 23:00)
-                for (short i = 0; i <= 23; i++) {
+                for (short i = DEF_TERM_MIN; i <= DEF_TERM_MAX; i++) {
                     string strFldName = DT_TERM + string.Format("{0:D2}", i);
                     dRow[strFldName] = "0";
                 }
