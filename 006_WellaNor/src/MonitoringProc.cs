@@ -596,7 +596,7 @@ namespace WellaNor
                         curFailPCReset.DetectedDttm = DateTime.Now; //サーバーの現在時刻を使用する場合は無いので、常にローカルをセット
                         // -2 marks a server with an active failure. Connection success does not
                         // clear it (see CheckHTTPConnection).
-                        sc.Status = -2;
+                        sc.Status = ClsConst.STS_RESTART;
                         msgId = ClsEnum.E_MSG_ID.PCRESTART;
                     }
 
@@ -629,7 +629,7 @@ namespace WellaNor
                         if (sc.FailMDDBCrash.FailureStatus == FailureInfo.E_FSTS.NONE
                               && sc.FailDBCrash.FailureStatus == FailureInfo.E_FSTS.NONE)
                         {
-                            sc.Status = 1;
+                            sc.Status = ClsConst.STS_OK;
                         }
                         msgId = ClsEnum.E_MSG_ID.NONE;
                     }
@@ -741,11 +741,11 @@ namespace WellaNor
             {
                 // Only a server in Status 0 or -4 is moved to 1 and reported. A server in -2
                 // (failure detected) keeps that status until the failure file itself disappears.
-                if (sc.Status == -4 || sc.Status == 0)
+                if (sc.Status == ClsConst.STS_ERR_CONN || sc.Status == ClsConst.STS_UNK)
                 {
                     fNotify = true;
 
-                    sc.Status = 1;
+                    sc.Status = ClsConst.STS_OK;
                     msgId = ClsEnum.E_MSG_ID.NONE;
                 }
             }
@@ -762,11 +762,11 @@ namespace WellaNor
                 {
                     sc.HttpErrCount = errCount;
                     //前回と異なる場合のみ通知
-                    if (sc.Status != -4)
+                    if (sc.Status != ClsConst.STS_ERR_CONN)
                     {
                         fNotify = true;
 
-                        sc.Status = -4;
+                        sc.Status = ClsConst.STS_ERR_CONN;
                         msgId = ClsEnum.E_MSG_ID.ERR_CONN;
                     }
                 }
@@ -855,7 +855,7 @@ namespace WellaNor
                         curFailMDDBCrash.FailureStatus = FailureInfo.E_FSTS.ERR;
                         curFailMDDBCrash.FileContents = responseStr;
                         curFailMDDBCrash.DetectedDttm = DateTime.Now;   //サーバーの現在時刻を使用する場合は無いので、常にローカルをセット
-                        sc.Status = -2;
+                        sc.Status = ClsConst.STS_RESTART;
                         msgId = ClsEnum.E_MSG_ID.ERR_MDDB;
                     }
 
@@ -883,7 +883,7 @@ namespace WellaNor
                         if (sc.FailPCReset.FailureStatus == FailureInfo.E_FSTS.NONE
                               && sc.FailDBCrash.FailureStatus == FailureInfo.E_FSTS.NONE)
                         {
-                            sc.Status = 1;
+                            sc.Status = ClsConst.STS_OK;
                         }
                         msgId = ClsEnum.E_MSG_ID.NONE;
                     }
@@ -990,7 +990,7 @@ namespace WellaNor
                         curFailDB.FailureStatus = FailureInfo.E_FSTS.ERR;
                         curFailDB.FileContents = responseStr;
                         curFailDB.DetectedDttm = DateTime.Now;  //サーバーの現在時刻を使用する場合は無いので、常にローカルをセット
-                        sc.Status = -2;
+                        sc.Status = ClsConst.STS_RESTART;
                         msgId = ClsEnum.E_MSG_ID.ERR_DB;
                     }
 
@@ -1018,7 +1018,7 @@ namespace WellaNor
                         if (sc.FailPCReset.FailureStatus == FailureInfo.E_FSTS.NONE
                               && sc.FailMDDBCrash.FailureStatus == FailureInfo.E_FSTS.NONE)
                         {
-                            sc.Status = 1;
+                            sc.Status = ClsConst.STS_OK;
                         }
                         msgId = ClsEnum.E_MSG_ID.NONE;
                     }
