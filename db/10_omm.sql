@@ -100,7 +100,7 @@ INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_da
     (1, 'img_save_path', 'temp', '/var/lib/asf900/img/temp', 'system', now(), 'system', now()),
     (1, 'img_save_path', 'unregist_person', '/var/lib/asf900/img/alarm/FMNode/unregist/person.jpg', 'system', now(), 'system', now()),
     (1, 'msm_search', 'mddb_enable', '1', 'system', now(), 'system', now()),
-    (1, 'server', 'version', 'v3.0', 'system', now(), 'system', now()),
+    (1, 'server', 'version', 'v2.0', 'system', now(), 'system', now()),
     (1, 'server', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'server', 'mac_address', '', 'system', now(), 'system', now()),
     (1, 'server', 'id', '1', 'system', now(), 'system', now()),

@@ -179,7 +179,7 @@ INSERT INTO alive_monitoring_info (ip_address, port, node_type, node_no, node_br
 
 -- server/system is the product tier (1: the minimal product), the same as OMM's on one machine.
 INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_datetime, update_user, update_datetime) VALUES
-    (1, 'server', 'version', 'v3.0', 'system', now(), 'system', now()),
+    (1, 'server', 'version', 'v2.0', 'system', now(), 'system', now()),
     (1, 'server', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'server', 'mac_address', '', 'system', now(), 'system', now()),
     (1, 'server', 'id', '2', 'system', now(), 'system', now()),

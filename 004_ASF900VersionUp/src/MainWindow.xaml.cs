@@ -187,8 +187,8 @@ namespace ASF900VersionUp
 
             //バージョンチェック
             LogWrite.logWrite("Info", "[Main] ASF950 Update Version Check start.");
-            // versionCheck returns -1 when it cannot connect or a query throws, and 0 otherwise;
-            // the case for 1 is never reached with the code shown.
+            // versionCheck returns -1 when it cannot connect or the version query fails, 1 when
+            // the installed version is missing or not a v2 version, and 0 otherwise.
             int iVer = versionCheck("OMM");
             switch (iVer)
             {
@@ -1270,7 +1270,11 @@ namespace ASF900VersionUp
                         LogWrite.logWrite("Info", "[sqlModeProc] " + title + " OMM SQL Connected PostgreSQL.");
 
                         // update source in omm database
-                        updateOMM(brk_conn, out emsg);
+                        if (!updateOMM(brk_conn, out emsg))
+                        {
+                            LogWrite.logWrite("Error", "[sqlModeProc] " + title + " OMM SQL execute failed... " + emsg);
+                            return bretResult;
+                        }
 
                         // バージョンの更新を追加する
                         string sql = "UPDATE parameter_info SET value=@ver WHERE key1='server' AND key2='version';";
@@ -1311,7 +1315,11 @@ namespace ASF900VersionUp
                     if (DbConnect.Instance.ConnectPostgre("127.0.0.1", MM_INFO[0], ref mm_conn))
                     {
                         // update source in MM database
-                        updateMM(mm_conn, out emsg);
+                        if (!updateMM(mm_conn, out emsg))
+                        {
+                            LogWrite.logWrite("Error", "[sqlModeProc] " + title + " MM SQL execute failed... " + emsg);
+                            return bretResult;
+                        }
 
                         //regist_work Vacuumを実行
                         var sql3 = @"VACUUM FULL regist_work;";
@@ -1358,14 +1366,22 @@ namespace ASF900VersionUp
                             LogWrite.logWrite("Info", "[sqlModeProc] " + title + " BRK SQL Connected PostgreSQL.");
 
                             // update source in brk database
-                            updateBRK(brk_conn, out emsg);
+                            if (!updateBRK(brk_conn, out emsg))
+                            {
+                                LogWrite.logWrite("Error", "[sqlModeProc] " + title + " BRK SQL execute failed... " + emsg);
+                                return bretResult;
+                            }
 
                             // If the BRK_EXT connection fails, that step is skipped silently and
                             // the BRK version row is still updated.
                             if (DbConnect.Instance.ConnectPostgre("127.0.0.1", BRK_EXT_INFO[0], ref brk_ext_conn))
                             {
                                 LogWrite.logWrite("Info", "[sqlModeProc] " + title + " BRK(EXT) SQL Connected PostgreSQL.");
-                                updateBRK_EXT(brk_ext_conn, out emsg);
+                                if (!updateBRK_EXT(brk_ext_conn, out emsg))
+                                {
+                                    LogWrite.logWrite("Error", "[sqlModeProc] " + title + " BRK(EXT) SQL execute failed... " + emsg);
+                                    return bretResult;
+                                }
                             }
 
                             // バージョンの更新を追加する
@@ -1467,9 +1483,13 @@ namespace ASF900VersionUp
                             strSQl = sr.ReadToEnd();;
                     }
 
-                    // The result of each script is only printed. A failing script does not stop
-                    // later scripts, and updateDatabase still returns true.
-                    executeSql(strSQl, conn, out strRet);
+                    // A failing script stops the update, and its message is returned. A script
+                    // that executeSql counts as done is only printed when it has a message.
+                    if (!executeSql(strSQl, conn, out strRet))
+                    {
+                        message = strRet;
+                        return bRet;
+                    }
                     if (strRet != string.Empty)
                     {
                         Console.WriteLine("SQL[" + strSQl + "] " + strRet);
@@ -1802,11 +1822,11 @@ namespace ASF900VersionUp
                     NpgsqlDataReader dr = cmd.ExecuteReader();
                     // ExecuteReader does not return null, so these blocks always run. An empty
                     // result makes dr[0] throw into the catch. A throw there keeps whatever
-                    // iVersionCheck already holds, 0 after the first query, and later flags keep
-                    // their earlier values.
+                    // iVersionCheck already holds, 1 unless the installed version's first part
+                    // is strBackVer, and later flags keep their earlier values.
                     if (dr != null)
                     {
-                        iVersionCheck = 0;
+                        iVersionCheck = 1;
                         dr.Read();
                         string str = (string)dr[0];
                         string[] strdiv = str.Split('.');

@@ -81,11 +81,12 @@ namespace ASF900VersionUp.Utilities
         # region "private静的定数"
         /// <summary>
         /// Index 0 is the database name, 1 the role and 2 the role's password. Create* and
-        /// executeSqls read them in that order.
+        /// executeSqls read them in that order. The passwords are the ones that MainWindow
+        /// reads through the key library at start, as DbConnect uses them.
         /// </summary>
-        static readonly string[] BRK_INFO = { "BRK", "BRK_USER", "BRK_USER_PASS" }; // RDBサーバー上に作成するBRKのデータベース名
-        static readonly string[] OMM_INFO = { "OMM", "OMM_USER", "OMM_USER_PASS" }; // RDBサーバー上に作成するOMMのデータベース名
-        static readonly string[] MM_INFO = { "MM", "MM_USER", "MM_USER_PASS" }; // RDBサーバー上に作成するMMのデータベース名
+        static readonly string[] BRK_INFO = { "BRK", "BRK_USER", MainWindow.p1 }; // RDBサーバー上に作成するBRKのデータベース名
+        static readonly string[] OMM_INFO = { "OMM", "OMM_USER", MainWindow.p3 }; // RDBサーバー上に作成するOMMのデータベース名
+        static readonly string[] MM_INFO = { "MM", "MM_USER", MainWindow.p2 }; // RDBサーバー上に作成するMMのデータベース名
         #endregion
 
         # region "Private定数"
