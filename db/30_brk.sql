@@ -186,6 +186,7 @@ INSERT INTO parameter_info (use_class, key1, key2, value, create_user, create_da
     (1, 'server', 'system', '1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'ip_address', '127.0.0.1', 'system', now(), 'system', now()),
     (1, 'broker_1', 'brokermanager_ip_address', '127.0.0.1', 'system', now(), 'system', now()),
+    (1, 'broker_1', 'brokermanager_port', '20001', 'system', now(), 'system', now()),
     (1, 'broker_1', 'port', '80', 'system', now(), 'system', now()),
     (1, 'broker_1', 'mac_address', '', 'system', now(), 'system', now()),
     (1, 'broker_1', 'img_save_path_uri', 'http://127.0.0.1/img', 'system', now(), 'system', now()),

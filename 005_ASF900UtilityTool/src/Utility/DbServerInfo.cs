@@ -465,6 +465,10 @@ namespace ASF900UtilityTool.Utility
                 cmd.Parameters["value"].Value = brokerIp;
                 cmd.ExecuteNonQuery();
 
+                cmd.Parameters["key2"].Value = KEY2_MANAGE_PORT;
+                cmd.Parameters["value"].Value = mngPort;
+                cmd.ExecuteNonQuery();
+
                 cmd.Parameters["key2"].Value = KEY2_IMAGE_PATH;
                 cmd.Parameters["value"].Value = ("http://" + brokerIp + ":" + port);
                 cmd.ExecuteNonQuery();

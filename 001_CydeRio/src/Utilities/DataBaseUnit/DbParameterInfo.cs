@@ -239,6 +239,9 @@ namespace CydeRio.Utilities.DataBaseUnit
                 // n is the affected-row count. An UPDATE whose key1/key2 pair has no row changes
                 // nothing, and the method still returns true. Rows are never created here.
                 Int32 n = commandUpdate.ExecuteNonQuery();
+                commandUpdate.Parameters["key2"].Value = KEY2_MANAGE_PORT;
+                commandUpdate.Parameters["value"].Value = mgnPort;
+                n = commandUpdate.ExecuteNonQuery();
 
                 commandUpdate.Parameters["key1"].Value = KEY1_BROKER1;
                 commandUpdate.Parameters["key2"].Value = KEY2_IMAGE_PATH;
@@ -407,6 +410,9 @@ namespace CydeRio.Utilities.DataBaseUnit
                 commandUpdate.Parameters["key2"].Value = KEY2_MANAGE_IPA;
                 commandUpdate.Parameters["value"].Value = brokerIp;
                 Int32 n = commandUpdate.ExecuteNonQuery();
+                commandUpdate.Parameters["key2"].Value = KEY2_MANAGE_PORT;
+                commandUpdate.Parameters["value"].Value = mngPort;
+                n = commandUpdate.ExecuteNonQuery();
                 commandUpdate.Parameters["key1"].Value = KEY1_BROKER1;
                 commandUpdate.Parameters["key2"].Value = KEY2_IMAGE_PATH;
                 commandUpdate.Parameters["value"].Value = "http://" + brokerIp + ":" + port;
