@@ -7,11 +7,12 @@ using Xunit;
 
 namespace Enterprise.Tests.CydeRio
 {
-    // The windows' database steps against the local BRK database (db/30_brk.sql), each step on the
+    // The windows' database steps against the local BRK database (db/30_brk.sql; the SSL switch on OMM), each step on the
     // connection the window gives it. The rows carry addresses of their own and are removed afterwards.
     public class BrokerDbTests
     {
         private const string BRK = "Server=127.0.0.1;Port=5432;User Id=BRK_USER;Password=brk_local;Database=BRK";
+        private const string OMM = "Server=127.0.0.1;Port=5432;User Id=OMM_USER;Password=omm_local;Database=OMM";
 
         private static NpgsqlConnection Open()
         {
@@ -151,6 +152,23 @@ namespace Enterprise.Tests.CydeRio
                     "img_save_path/alarm_history=/srv/img/alarmHistory img_save_path/camera=/srv/img/thumbnail " +
                     "img_save_path/temp=/srv/img/temp", (string)cmd.ExecuteScalar());
                 tran.Rollback();
+            }
+        }
+
+        [Fact]
+        public void SslSwitchPutsTheSslPortIntoTheAlarmAddress()
+        {
+            // The settings page's SSL switch on the local OMM: the alarm address takes the SSL port, seen in the transaction.
+            using (NpgsqlConnection conn = new NpgsqlConnection(OMM))
+            {
+                conn.Open();
+                using (NpgsqlTransaction tran = conn.BeginTransaction())
+                {
+                    Assert.True(DbParameterInfo.Instance.SslParameterUpdate(conn, true, "8443"));
+                    NpgsqlCommand cmd = new NpgsqlCommand("SELECT value FROM parameter_info WHERE key1 = 'cgi' AND key2 = 'alarm'", conn);
+                    Assert.Equal("https://127.0.0.1:8443", (string)cmd.ExecuteScalar());
+                    tran.Rollback();
+                }
             }
         }
     }

@@ -1190,7 +1190,7 @@ namespace CydeRio.Utilities.DataBaseUnit
             {
                 sqlValue = "https:" + splitWord[1] + ":" + port;
                 sqlValue2 = "https:" + splitWord2[1] + ":" + port;
-                sqlValue3 = "https:" + splitWord3[1] + ":";
+                sqlValue3 = "https:" + splitWord3[1] + ":" + port;
             }
             else
             {
