@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using CydeRio.Utilities;
 using CydeRio.Utilities.CommonUnit;
+using CydeRio.Utilities.DataTableUnit;
 using CydeRio.Utilities.KMSUnit;
 using Xunit;
 
@@ -27,6 +28,18 @@ namespace Enterprise.Tests.CydeRio
 
             Assert.Equal(ServerCheck.SVCHK_OK, sc.cameraFaceServerErrorCheck("10.0.0.2", "10.0.0.3", "10.0.0.2"));
             Assert.Equal(ServerCheck.SVCHK_ERR, sc.cameraFaceServerErrorCheck("10.0.0.2", "10.0.0.3", "10.0.0.4"));
+        }
+
+        [Fact]
+        public void NodeErrorTableIsSetUpInTheCallersTable()
+        {
+            DataTable errors = new DataTable();
+            DtNodeErrorTable.Instance.nodeErrorTableRegist(errors);
+            long errType = -1;
+
+            Assert.True(DtNodeErrorTable.Instance.nodeErrorTableAdd(errors, 5L, 1L));
+            Assert.True(DtNodeErrorTable.Instance.nodeErrorCheck(errors, 5L, ref errType));
+            Assert.Equal(1L, errType);
         }
 
         [Fact]

@@ -295,10 +295,9 @@ namespace CydeRio.Utilities.DataTableUnit {
         }
 
         // エラーノードテーブル登録
-        // ツールにて直接使用する場合は変数宣言をdTable = new
-        // DataTable()に変更が必要
+        // The caller's table is reset and given the two columns.
         public void nodeErrorTableRegist(DataTable dTable) {
-            dTable = new DataTable();
+            dTable.Reset();
             dTable.Columns.Add("AliveID", typeof(long));
             dTable.Columns.Add("ErrorType", typeof(long));
             nodeErrorTableInit(dTable);
