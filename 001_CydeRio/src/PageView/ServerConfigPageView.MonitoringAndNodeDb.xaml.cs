@@ -102,13 +102,17 @@ namespace CydeRio.PageView
             {
                 string cmpIpa = (string)row["IPA"];
                 short type = (short)row["NodeType"];
-                // Unlike nodeErrorSet, this match uses the address only and ignores nodeType, and
-                // it does not guard against an empty selection.
-                if (CydeRio.Utilities.Utility.Instance.ipV4AddressSameCheck(ipa, cmpIpa))
+                // Like nodeErrorSet, the row must match both type and address, and with nothing
+                // selected in the tree the method stops without an icon change or a DB write.
+                if (nodeType == type && CydeRio.Utilities.Utility.Instance.ipV4AddressSameCheck(ipa, cmpIpa))
                 {
                     long aliveId = (long)row["AliveID"];
                     //アイコン変更
                     TreeViewItem tvItem = (TreeViewItem)this.ucSystemTreeView.treeSystemView.SelectedItem;
+                    if (tvItem == null)
+                    {
+                        break;
+                    }
                     StackPanel sp = (StackPanel)tvItem.Header;
                     Image img = (Image)sp.Children[0];
                     if (nodeType == DB_DEF_BROKER_NODE)
@@ -903,9 +907,9 @@ namespace CydeRio.PageView
             inssql = inssql + "'system', '" + udatetime + "', ";
             inssql = inssql + "'system', '" + udatetime + "') ";
             inssql = inssql + ";";
-            // The new ID is found again by address among non-deleted rows; if more than one live
-            // row shares the address, the loop keeps the last one read.
-            string selsql = "select alive_monitoring_info_id from alive_monitoring_info where ip_address=@ipa and delete_flg = 0;";
+            // The new ID is found again by address and node type among non-deleted rows, in ID
+            // order, so the loop keeps the row just inserted.
+            string selsql = "select alive_monitoring_info_id from alive_monitoring_info where ip_address=@ipa and node_type=@type and delete_flg = 0 order by alive_monitoring_info_id;";
             NpgsqlConnection ommConnection = new NpgsqlConnection(ommConnectSql);
 
             //DBアクセス
@@ -922,6 +926,7 @@ namespace CydeRio.PageView
                 //ID取得
                 NpgsqlCommand command2 = new NpgsqlCommand(selsql, ommConnection);
                 command2.Parameters.AddWithValue("@ipa", ipa ?? string.Empty);
+                command2.Parameters.AddWithValue("@type", type);
                 NpgsqlDataReader record2 = command2.ExecuteReader();
                 // With no matching row aliveid stays -1, yet sts still becomes true, so callers
                 // cannot tell a missing ID from success by the return value alone.

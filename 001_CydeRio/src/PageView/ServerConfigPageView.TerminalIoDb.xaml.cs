@@ -1317,9 +1317,10 @@ namespace CydeRio.PageView
 				string cluster = "";
 				string nodeNo = "";
 				string brno = "";
+				string redunNo = "";
 				short nodeType = (short)RecordData["NodeType"];
-				// Rows with NodeType 0 are not added to the list. Only the other node types appear
-				// on screen.
+				// Every row is added to the list. A broker row (NodeType 0) shows its type only,
+				// with no node number or redundancy.
 				if (nodeType == DB_DEF_BROKER_NODE)
 				{
 					cluster = LangManager.Instance.GetMessage(20011015L);
@@ -1331,7 +1332,6 @@ namespace CydeRio.PageView
 					nodeNo = ((short)RecordData["NodeTypeNo"]).ToString();
 					brno = ((short)RecordData["NodeTypeBrno"]).ToString();
 
-					string redunNo = "";
 					short redun = (short)RecordData["Redun"];
 					if (redun == DB_DEF_REDCY_ACT)
 					{
@@ -1341,14 +1341,14 @@ namespace CydeRio.PageView
 					{
 						redunNo = CydeRio.Properties.Resources.msg6016;
 					}
-
-					// The display number is two digits and counts only added rows. For example,
-					// the third added node shows "03".
-					string cnt = string.Format("{0:D2}", (nodeCount + 1));
-					MappingItemNode newNodeList = new MappingItemNode(cnt, alive_id, ipa, port, cluster, nodeNo, redunNo);
-					node_mapping.Add(newNodeList);
-					this.nodeCount++;
 				}
+
+				// The display number is two digits and counts the added rows. For example, the
+				// third node shows "03".
+				string cnt = string.Format("{0:D2}", (nodeCount + 1));
+				MappingItemNode newNodeList = new MappingItemNode(cnt, alive_id, ipa, port, cluster, nodeNo, redunNo);
+				node_mapping.Add(newNodeList);
+				this.nodeCount++;
 			}
 		}
 
