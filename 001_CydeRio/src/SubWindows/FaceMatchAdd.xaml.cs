@@ -1694,11 +1694,11 @@ namespace CydeRio.SubWindows
         /// </summary>
         private void IpAddressSetting()
         {
-            string fmIpAddress = txtHost.Text;
+            // The rows are found by the address the dialog opened with, because txtHost may
+            // already hold an edited primary address that the table does not have yet.
+            string fmIpAddress = this.strFmIpAddress;
             // FaceMatching NODE情報を取得
             DataRow[] rw1 = nodetbl.Select("NodeType=1 AND IPA='" + fmIpAddress + "'", "NodeTypeBrNo ASC");
-            // txtHost must hold an address that has a type-1 row, or indexing the empty result
-            // throws.
             short nodeNo = (short)rw1[0]["NodeTypeNo"];
             // 同じNodeNoを検索して、複数NICデータを収集する
             DataRow[] rw2 = nodetbl.Select("NodeType=1 AND NodeTypeNo=" + nodeNo.ToString(), "NodeTypeBrNo ASC");
