@@ -833,14 +833,12 @@ namespace CydeRio.SubWindows
                 case 1:
                     cameraInfo.device_type = 10;
                     cameraInfo.camera_type = 0;
-                    // The channel text must parse as a 16-bit integer. Empty or non-numeric input
-                    // throws here, after the MAC has already been displayed.
-                    cameraInfo.ch_number = Convert.ToInt16(this.txtChannelNum.Text);
+                    cameraInfo.ch_number = channelNumberGet();
                     break;
                 case 2:
                     cameraInfo.device_type = 9;
                     cameraInfo.camera_type = 0;
-                    cameraInfo.ch_number = Convert.ToInt16(this.txtChannelNum.Text);
+                    cameraInfo.ch_number = channelNumberGet();
                     break;
 
                 default:
@@ -850,6 +848,22 @@ namespace CydeRio.SubWindows
             // camera type = レンズ種別
             set_camera_type();
 
+        }
+
+        /// <summary>
+        /// チャンネル数取得
+        /// Empty, non-numeric or out-of-range text falls back to 1, and the box is updated to
+        /// match.
+        /// </summary>
+        private short channelNumberGet()
+        {
+            short chNum;
+            if (!Int16.TryParse(this.txtChannelNum.Text, out chNum))
+            {
+                chNum = 1;
+                this.txtChannelNum.Text = "1";
+            }
+            return chNum;
         }
 
         /// <summary>
@@ -898,10 +912,10 @@ namespace CydeRio.SubWindows
                 case 0:     // Camera
                     cameraInfo.device_type = 7;
                     // The channel number is checked only when non-empty. A non-numeric or
-                    // out-of-range value makes Convert.ToInt16 throw.
+                    // out-of-range value is set back to 1.
                     if (this.txtChannelNum.Text != string.Empty)
                     {
-                        if (Convert.ToInt16(this.txtChannelNum.Text) > 1)
+                        if (channelNumberGet() > 1)
                         {
                             // A single camera always has one channel, so larger values are clamped
                             // to 1.
